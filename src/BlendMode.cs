@@ -1,0 +1,12 @@
+/// <summary>
+/// Explicit numeric values; keep them stable if they are stored or serialised.
+/// </summary>
+public enum BlendMode
+{
+	Copy = 0,
+	Multiply = 1,
+	MultiplyDouble = 2,
+	Add = 3,
+	AddSmoooth = 4,
+	Blend = 5,
+}

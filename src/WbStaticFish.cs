@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Places a named fish on every renderer under targetParent and hides the placeholder renderers, so
+/// the shape of the parent decides where fish appear.
+/// </summary>
+public class WbStaticFish : MonoBehaviour 
+{
+
+    public string fishNameId;
+    public GameObject sourceFish;
+    public GameObject targetParent;
+    public Vector3 rotationOffset;
+    public Material alternativeMaterial;
+    public AudioClip audioClip;
+	
+	// Use this for initialization
+	public void Start () 
+    {
+        if(targetParent.renderer != null)
+        {
+            targetParent.renderer.enabled = false;
+        }
+        foreach(Renderer r in targetParent.GetComponentsInChildren<Renderer>())
+        {
+            r.enabled = false;
+            GameObject go = (GameObject)Instantiate(sourceFish, Vector3.zero, Quaternion.identity);
+            go.layer = LayerMask.NameToLayer(Overview.STR_LAYER_FISH_LAYER);
+            WbFishName fishName = go.AddComponent<WbFishName>();
+            fishName.init(fishNameId);
+            go.transform.parent = r.transform;
+            go.transform.localPosition = Vector3.zero;
+            go.transform.localEulerAngles = rotationOffset;
+            go.transform.localScale = Vector3.one;
+            // The hidden placeholder still gets shadow and material settings, though it is no
+            // longer drawn.
+            r.receiveShadows = false;
+            r.castShadows = true;
+
+            if(alternativeMaterial!=null)
+            {
+                r.material = alternativeMaterial;
+            }
+            addFishAudioClip(go, audioClip);
+        }
+	}
+
+    /// <summary>
+    /// A null clip adds nothing; otherwise the sound loops and starts as soon as the component
+    /// wakes.
+    /// </summary>
+    public static void addFishAudioClip(GameObject obj, AudioClip clip)
+    {
+        if(clip!=null)
+        {
+            AudioSource ac = obj.AddComponent<AudioSource>();
+            ac.clip = clip;
+            ac.playOnAwake = true;
+            ac.loop = true;
+        }
+    }
+}
