@@ -11,6 +11,7 @@ using System.Text.RegularExpressions;
 using BestHTTP;
 
 using UnityEngine;
+using WbTools;
 
 
 public class AppConfig : MonoBehaviour
@@ -3702,7 +3703,8 @@ public class AppConfig : MonoBehaviour
         NONE = 0,
         GUEST,
         USER,
-        USER_OFFLINE
+        USER_OFFLINE,
+        TRIALADMIN
     }
 
     public delegate void OnBuyReefLicenseSuccessListener(string userId, float credits, string reefId);

@@ -22,6 +22,11 @@ public class AppController : MonoBehaviour
     DivingMode,
   };
 
+  /// <summary>
+  /// Level numbers (Application.loadedLevel)
+  /// </summary>
+  public enum LevelIDs { MENU = 1 };
+
   // Public members
   public GameObject appConfigObject;
   public AppState appState;

@@ -178,7 +178,7 @@ public class CameraController : ElnorioBehaviour {
 	private Vector3 moveDir	 	= new Vector3(0,0,0); 
 
 	// Use this for initialization
-	void Start () {
+	public void Start () {
 		m_register = FindObjectOfType<Register>();
 		m_cController = null;		
 		LoadInputController();

@@ -3,6 +3,7 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Cloud.Analytics;
+using WbTools;
 
 /// <summary>
 /// This script is our API to ensure, that all events are sent 

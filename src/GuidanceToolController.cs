@@ -83,7 +83,7 @@ public class GuidanceToolController : MonoBehaviour
         }
         else // this is for testing and demoing, just one particular Egypt spot that we will use that does not have any high res stuff
         {
-            if (reefBundleTypes == ReefBundle.ReefBundleTypes.LowResReefBundle)
+            if (reefBundleTypes == ReefBundle.ReefBundleTypes.MediumResReefBundle)
             {
                 Application.LoadLevelAdditive(4);
             }
@@ -292,7 +292,7 @@ public class GuidanceToolController : MonoBehaviour
 
             if (reefBundle.IsEmptyReefBundle() || 
                 (reefBundle.thisBundleType != ReefBundle.ReefBundleTypes.HighResReefBundle && Application.loadedLevel == 3) ||
-                (reefBundle.thisBundleType != ReefBundle.ReefBundleTypes.LowResReefBundle && Application.loadedLevel == 2))
+                (reefBundle.thisBundleType != ReefBundle.ReefBundleTypes.MediumResReefBundle && Application.loadedLevel == 2))
             {
                 if (Debug.isDebugBuild)
                 {

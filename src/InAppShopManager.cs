@@ -504,7 +504,7 @@ public class InAppShopManager : MonoBehaviour
 				                        Unibiller.GetPurchaseCount(e.PurchasedItem)));
 
 			currentlyPurchasedProduct = e.PurchasedItem;
-			purchaseItem.Update(PurchaseState.PurchaseDone);
+			purchaseItem.Update(global::PurchaseState.PurchaseDone);
 
 			purchaseItem.SetPurchaseEvent(e);
 			purchaseItem.SetPurchasedItem(e.PurchasedItem);
@@ -512,7 +512,7 @@ public class InAppShopManager : MonoBehaviour
 
 	private void onCancelled(PurchasableItem item)
 	{
-		purchaseItem.Update(PurchaseState.PurchaseCancelled);
+		purchaseItem.Update(global::PurchaseState.PurchaseCancelled);
 		Debug.Log("Purchase cancelled: " + item.Id);
 
 		appConfig.paymentInProgress = false;
@@ -522,7 +522,7 @@ public class InAppShopManager : MonoBehaviour
 
 	private void onFailed(PurchasableItem item)
 	{
-		purchaseItem.Update(PurchaseState.PurchaseFailed);
+		purchaseItem.Update(global::PurchaseState.PurchaseFailed);
 		appConfig.paymentInProgress = false;
 
 		purchaseRequestWasSent = false;
@@ -597,7 +597,7 @@ public class InAppShopManager : MonoBehaviour
 
 		if (purchaseItem != null)
 		{
-			purchaseItem.Update(PurchaseState.ItemDelivered);
+			purchaseItem.Update(global::PurchaseState.ItemDelivered);
 			SendPurchaseEvent(purchaseItem, purchaseItem.PurchasedItem);
 			purchaseItem = null;
 		}
@@ -625,7 +625,7 @@ public class InAppShopManager : MonoBehaviour
 		appConfig.paymentInProgress = false;
 		if (purchaseItem != null)
 		{
-			purchaseItem.Update(PurchaseState.ItemNotDelivered);
+			purchaseItem.Update(global::PurchaseState.ItemNotDelivered);
 			FlurryEvents.SendPurchaseException(purchaseItem.PurchaseState, purchaseItem.PurchasedItem);
 		}
 		ShowPopup("Your credits could not be updated, please login again or contact " + supportEmailAddress, true);
@@ -809,7 +809,7 @@ public class InAppShopManager : MonoBehaviour
 		currentTransactionId = GenerateRandomId();
         purchaseItem = new PurchaseItem.Standalone(id, item, currentTransactionId, "mPay24");
 
-        purchaseItem.Update(PurchaseState.PurchaseInitiated);
+        purchaseItem.Update(global::PurchaseState.PurchaseInitiated);
 		if (Debug.isDebugBuild)
 			Debug.Log("Starting transaction with id " + currentTransactionId);
 

@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 
+namespace WbTools
+{
 public static class Logger
 {
 	public class X
@@ -243,4 +245,5 @@ public static class Logger
 		return "</color>";
 	}
 	#endregion
+}
 }

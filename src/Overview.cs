@@ -68,6 +68,8 @@ public class Overview : MonoBehaviour {
     public static string STR_LAYER_NGUI = "NGUI";
     public static string STR_LAYER_COLLIDER = "Collider";
 
+    public static string STR_APP_CONFIG = "App Config";
+
     public enum SeasonState
     {
         spring = 0,

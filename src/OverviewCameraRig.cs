@@ -719,7 +719,7 @@ public class OverviewCameraRig : MonoBehaviour
         Ray ray = new Ray(posSaved, (desiredCameraLocation.transform.position - posSaved).normalized);
 
         // The 8.5 m margin catches moves that would end within 8.5 m of the reef along the path.
-        if (Physics.Raycast(ray, out hit, (desiredCameraLocation.transform.position - posSaved).magnitude + 8.5f, new LayerMask().value = 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER)))
+        if (Physics.Raycast(ray, out hit, (desiredCameraLocation.transform.position - posSaved).magnitude + 8.5f, 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER)))
         {
             desiredCameraLocation.transform.position = posSaved;
             desiredCameraLocation.transform.rotation = rotSaved;
@@ -826,7 +826,7 @@ public class OverviewCameraRig : MonoBehaviour
             range = range * 2;
 
             // get collider hit info of spherical ray casting in 64 directions
-            raycastResult = GetSphericalCastData(target, range, new LayerMask().value = 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER) );
+            raycastResult = GetSphericalCastData(target, range, 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER) );
 
             if(raycastResult.Count > 0)
             {
@@ -921,7 +921,7 @@ public class OverviewCameraRig : MonoBehaviour
                 Vector3 origin = myRigidBody.transform.position;
                 Vector3 direction = (focusTarget - origin).normalized;
                 RaycastHit hit = new RaycastHit();
-                int lm = new LayerMask().value = 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER);
+                int lm = 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER);
                 if(Physics.Raycast(origin, direction, out hit, 10000f, lm))
                 {
                     targetPoint = hit.point;
@@ -1118,7 +1118,7 @@ public class OverviewCameraRig : MonoBehaviour
         Ray ray = new Ray(lastPos, pos2posVector.normalized);
         RaycastHit hit = new RaycastHit();
 
-        if(Physics.Raycast(ray, out hit, pos2posVector.magnitude + 8.0f, new LayerMask().value = 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER)))
+        if(Physics.Raycast(ray, out hit, pos2posVector.magnitude + 8.0f, 1 << LayerMask.NameToLayer(Overview.STR_LAYER_OVERVIEW_MODE_LAYER)))
         {
             return lastPos + pos2posVector.normalized * (hit.distance - 8.0f);
         }

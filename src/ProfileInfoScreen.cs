@@ -198,7 +198,7 @@ public class ProfileInfoScreen : MonoBehaviour
 		// If a login already happened before this screen started, the login event was missed.
 		// OnLogin is therefore run directly for any role other than logged out.
 		LoginScreen.AddOnLoginListener(OnLogin);
-		if (appConfig.userRole != AppConfig.LoginStatus.LOGGED_OUT)
+		if (appConfig.userRole != AppConfig.LoginStatus.NONE)
 			OnLogin();
 		// Both a language switch and the completion of the localised dialogs relabel the lists,
 		// because the "none" entry and the unit words come from the dialog strings.

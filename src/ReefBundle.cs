@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using SimpleJSON;
 using System.Xml.Serialization;
 public class ReefBundle : MonoBehaviour
 {

@@ -12,6 +12,12 @@ using System.Xml.Schema;
 /// </summary>
 public class ReefConfig : MonoBehaviour {
 
+    /// <summary>
+    /// How a tour is entered, with the entry codes of GuidingTour.CreateTour: 1 beach, 2 day boat,
+    /// 3 safari boat.
+    /// </summary>
+    public enum kType { Walk = 1, Zodiac = 2, Safari = 3 }
+
     #region ReefConfig dependent classes. 
 
     /// <summary>

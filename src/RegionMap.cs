@@ -787,7 +787,7 @@ public class RegionMap : MonoBehaviour
     private IEnumerator SetupMarkerState(MapMarker marker)
     {
         // set marker state according to reef license and download state:
-        while (_appcfg.userRole == AppConfig.UserRoles.NONE)
+        while (_appcfg.userRole == AppConfig.LoginStatus.NONE)
         {
             yield return new WaitForEndOfFrame();
         }

@@ -628,7 +628,7 @@ public class RegionMapController : MonoBehaviour
          if (Input.GetMouseButtonDown(0))
         {
             // Remembers whether the press started on the scene rather than on an NGUI widget.
-            Collider2D c2D = UtilityHelper.checkNGUICollision(m_nguiCamera, Input.mousePosition);
+            bool c2D = UtilityHelper.checkNGUICollision(m_nguiCamera, Input.mousePosition);
             if (c2D)
             {
                 m_firstTouchOnScene = false;

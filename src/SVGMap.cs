@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using article;
 
 
 public class SVGMap : MonoBehaviour 

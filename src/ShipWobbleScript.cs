@@ -26,7 +26,7 @@ public class ShipWobbleScript : MonoBehaviour {
 	void Update () {
 		// Wobbles only in the select or undefined tour state. Otherwise the current rotation is
 		// captured as the new rest pose.
-		if ( Overview.GetTourState () == Overview.Touredit_type.Touredit_SELECT || Overview.GetTourState () == Overview.Touredit_type.Touredit_UNDEFINED ) {
+		if ( Overview.GetTourState () == Overview.Touredit_type.Touredit_SELECT || Overview.GetTourState () == Overview.Touredit_type.Touredit_NONE ) {
 			wobbleX += WbDivingController.mDT * SpeedWobbleX;
 			wobbleZ += WbDivingController.mDT * SpeedWobbleZ;
 			

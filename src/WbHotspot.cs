@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ElrovexTypes;
 
 /// <summary>
 /// Keeps a hotspot upright and facing away from the diver. Within 26.41 units it rescales so its

@@ -1,10 +1,21 @@
-// Stand-in for the engine's UnityEngine.Object (skeleton; the engine-core work fills it in).
+// Stand-in for the engine's UnityEngine.Object: null semantics of destroyed objects, Instantiate, Destroy, lookups.
+using System;
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Object
     {
-        public string name { get; set; }
+        string m_name;
         internal bool destroyed;
+
+        public string name
+        {
+            get { return this is Component c && !ReferenceEquals(c.gameObject, null) ? c.gameObject.name : m_name; }
+            set { if (this is Component c && !ReferenceEquals(c.gameObject, null)) c.gameObject.name = value; else m_name = value; }
+        }
+        public HideFlags hideFlags { get; set; }
+
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
         public static bool operator ==(Object a, Object b)
         {
@@ -15,64 +26,53 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) { return !(a == b); }
         public override bool Equals(object o) { return o is Object ob ? this == ob : (o == null && !this); }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public static void Destroy(Object o) { }
-        public static void Destroy(Object o, float t) { }
-        public static void DestroyImmediate(Object o) { }
-        public static void DontDestroyOnLoad(Object o) { }
-        public static Object Instantiate(Object o) { return o; }
-        public static Object Instantiate(Object o, Vector3 p, Quaternion r) { return o; }
-        public static T Instantiate<T>(T o) where T : Object { return o; }
-        public static Object FindObjectOfType(System.Type t) { return null; }
-        public static Object[] FindObjectsOfType(System.Type t) { return (Object[])System.Array.CreateInstance(t, 0); }
-        public static T FindObjectOfType<T>() where T : Object { return null; }
-        public static T[] FindObjectsOfType<T>() where T : Object { return new T[0]; }
-        public override string ToString() { return name; }
-    }
-    public class Component : Object
-    {
-        public GameObject gameObject { get; internal set; }
-        public Transform transform { get { return gameObject.transform; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-        public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(System.Type t) { return gameObject.GetComponent(t); }
-    }
-    public class Behaviour : Component { public bool enabled { get; set; } = true; }
-    public class MonoBehaviour : Behaviour
-    {
-        public Coroutine StartCoroutine(System.Collections.IEnumerator e) { return null; }
-        public Coroutine StartCoroutine(string m) { return null; }
-    }
-    public class Coroutine : YieldInstruction { }
-    public class YieldInstruction { }
-    public class ScriptableObject : Object { }
-    public class Transform : Component, System.Collections.IEnumerable
-    {
-        public Vector3 position { get; set; }
-        public Vector3 localPosition { get; set; }
-        public Quaternion rotation { get; set; }
-        public Quaternion localRotation { get; set; }
-        public Vector3 localScale { get; set; }
-        public Transform parent { get; set; }
-        public int childCount { get { return 0; } }
-        public Transform GetChild(int i) { return null; }
-        public Transform Find(string n) { return null; }
-        public System.Collections.IEnumerator GetEnumerator() { yield break; }
-    }
-    public sealed class GameObject : Object
-    {
-        public GameObject() { }
-        public GameObject(string name) { this.name = name; }
-        public Transform transform { get; internal set; }
-        public GameObject gameObject { get { return this; } }
-        public string tag { get; set; }
-        public int layer { get; set; }
-        public bool activeSelf { get; internal set; }
-        public bool activeInHierarchy { get { return activeSelf; } }
-        public void SetActive(bool v) { activeSelf = v; }
-        public T GetComponent<T>() where T : class { return null; }
-        public Component GetComponent(System.Type t) { return null; }
-        public T AddComponent<T>() where T : Component { return null; }
-        public Component AddComponent(System.Type t) { return null; }
-        public static GameObject Find(string n) { return null; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        // Destroy happens at the end of the frame (EngineLoop); DestroyImmediate at once.
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj) EngineLoop.QueueDestroy(obj, Time.time + t);
+        }
+        public static void DestroyImmediate(Object obj) { EngineLoop.DestroyNow(obj); }
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { EngineLoop.DestroyNow(obj); }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go) go.transform.root.gameObject.keepOnLoad = true;
+        }
+
+        public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            return Cloner.Instantiate(original, t => { t.position = position; t.rotation = rotation; });
+        }
+        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            Object[] all = FindObjectsOfType(type);
+            return all.Length > 0 ? all[0] : null;
+        }
+        public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+
+        /// Components of the given type on active objects in the scene; the array's runtime type is type[].
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = new List<Object>();
+            foreach (GameObject go in EngineLoop.objects)
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                foreach (Component c in go.components)
+                    if (type.IsInstanceOfType(c)) found.Add(c);
+            }
+            Array result = Array.CreateInstance(type, found.Count);
+            for (int i = 0; i < found.Count; i++) result.SetValue(found[i], i);
+            return (Object[])result;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object { return (T[])FindObjectsOfType(typeof(T)); }
+
+        internal Object CloneAsset() { return (Object)MemberwiseClone(); }
     }
 }

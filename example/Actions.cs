@@ -1,0 +1,71 @@
+// The user's actions, one a line: frames N, click PATH, type PATH TEXT, select PATH VALUE,
+// toggle PATH on|off, key NAME, mouse X Y down|up|move, show PATH, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using UnityEngine;
+
+public static class Actions
+{
+    /// <summary>Plays one action; returns false on quit.</summary>
+    public static bool Run(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        string rest = words.Length > 2 ? words[2] : "";
+        switch (words[0])
+        {
+            case "quit":
+                return false;
+            case "frames":
+                EngineLoop.Frames(int.Parse(words[1]));
+                return true;
+            case "click":
+                UICamera.Click(Find(words[1]));
+                break;
+            case "type":
+                Find(words[1]).GetComponent<UIInput>().value = rest;
+                break;
+            case "select":
+                Find(words[1]).GetComponent<UIPopupList>().value = rest;
+                break;
+            case "toggle":
+                Find(words[1]).GetComponent<UIToggle>().value = rest == "on";
+                break;
+            case "key":
+                Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                break;
+            case "mouse":
+                string[] xy = { words[1], words[2].Split(' ')[0] };
+                string what = words[2].Contains(" ") ? words[2].Split(' ')[1] : "move";
+                Input.SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture),
+                                                   float.Parse(xy[1], CultureInfo.InvariantCulture), 0));
+                if (what != "move") Input.SetMouseButton(0, what == "down");
+                break;
+            case "show":
+                foreach (string text in Show(words[1])) Console.WriteLine("  " + text);
+                return true;
+            default:
+                Console.WriteLine("unknown action: " + line);
+                return true;
+        }
+        EngineLoop.Frame();
+        return true;
+    }
+
+    /// <summary>The texts of the active labels under a path.</summary>
+    public static List<string> Show(string path)
+    {
+        List<string> texts = new List<string>();
+        foreach (UILabel label in Find(path).GetComponentsInChildren<UILabel>())
+            if (label.enabled) texts.Add(label.text);
+        return texts;
+    }
+
+    static GameObject Find(string path)
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null) throw new ArgumentException("no active object at " + path);
+        return go;
+    }
+}

@@ -1,0 +1,122 @@
+// The scene builders: each creates only what the app's code of that scene looks up, with the
+// inspector values a scene author would set. They hold no logic of the app.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+public static partial class Scenes
+{
+    public static void Register()
+    {
+        EngineLoop.RegisterScene(0, "Start", BuildStart);
+        EngineLoop.RegisterScene(1, "Region Map", () => { });
+        EngineLoop.RegisterScene(2, "Guidance Tool", () => { });
+        EngineLoop.RegisterScene(3, "Diving Tool", () => { });
+    }
+
+    /// <summary>Scene 0: the objects that live through the whole run.</summary>
+    static void BuildStart()
+    {
+        GameObject config = Object("App Config");
+        AppConfig appConfig = Add<AppConfig>(config);
+        appConfig.ReleaseBuild = true;
+        appConfig.showcaseReefs = new List<string> { "EG_MPN001" };
+        appConfig.reefsInStreamingAssets = new List<string>();
+        appConfig.bundleServerUrls = new[] { new Uri(Path.Combine(Host.DataDir, "server")).AbsoluteUri };
+        Add<ReefBundle>(config);
+        Add<RegionBundle>(config);
+
+        Add<AppController>(Object("App Controller")).appConfigObject = config;
+        Add<ReefBundleVersioning>(Object("ReefBundleVersioning"));
+        Add<AudioFiles>(Object("AudioFiles"));
+        Add<EventManager>(Object("EventManager"));
+        Activate();
+    }
+
+    // ---- building blocks ----
+
+    static readonly List<GameObject> pending = new List<GameObject>();
+
+    /// <summary>A new object at a path ("a/b/c": the parents are found or made), inactive until Activate.</summary>
+    public static GameObject Object(string path)
+    {
+        Transform parent = null;
+        GameObject go = null;
+        foreach (string name in path.Split('/'))
+        {
+            Transform found = null;
+            if (parent != null) found = parent.Find(name);
+            else foreach (GameObject root in pending) if (root.name == name) found = root.transform;
+            if (found != null) { go = found.gameObject; parent = found; continue; }
+            go = new GameObject(name);
+            if (parent == null) { go.SetActive(false); pending.Add(go); }
+            else go.transform.parent = parent;
+            parent = go.transform;
+        }
+        return go;
+    }
+
+    /// <summary>Adds a component and fills its serialized fields as a loaded scene would.</summary>
+    public static T Add<T>(GameObject go) where T : Component
+    {
+        T component = go.AddComponent<T>();
+        Wire(component, 0);
+        return component;
+    }
+
+    /// <summary>Switches the new root objects on: their components wake as in a loaded scene.</summary>
+    public static void Activate()
+    {
+        foreach (GameObject root in pending) root.SetActive(true);
+        pending.Clear();
+    }
+
+    /// <summary>
+    /// As Unity does on scene load: serialized strings, lists, arrays and [Serializable] classes are
+    /// never null; a null GameObject or component reference gets a plain object (the scene author's
+    /// wiring), a child named after the field.
+    /// </summary>
+    static void Wire(object target, int depth)
+    {
+        for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(object); type = type.BaseType)
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.IsNotSerialized || field.IsInitOnly) continue;
+                if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                if (field.GetValue(target) is object value && !(value is UnityEngine.Object o && !o)) continue;
+                object made = Make(field.FieldType, field.Name, target as Component, depth);
+                if (made != null) field.SetValue(target, made);
+            }
+        }
+    }
+
+    static object Make(Type t, string name, Component owner, int depth)
+    {
+        if (t == typeof(string)) return "";
+        if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+        if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+        if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+        {
+            if (owner == null || depth > 1 || t.IsAbstract || t == typeof(Transform) && owner == null) return null;
+            GameObject go = new GameObject(name);
+            go.transform.parent = owner.transform;
+            if (t == typeof(GameObject)) return go;
+            if (t == typeof(Transform)) return go.transform;
+            Component c = go.AddComponent(t);
+            Wire(c, depth + 1);
+            return c;
+        }
+        if (t.IsClass && !t.IsAbstract && t.IsSerializable && t.GetConstructor(Type.EmptyTypes) != null
+            && !typeof(Delegate).IsAssignableFrom(t) && depth <= 2)
+        {
+            object made = Activator.CreateInstance(t);
+            Wire(made, depth + 1);
+            return made;
+        }
+        return null;
+    }
+}

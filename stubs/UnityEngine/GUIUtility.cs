@@ -1,0 +1,13 @@
+// Stand-in for the engine's GUIUtility: rotation of the GUI matrix about a screen point.
+namespace UnityEngine
+{
+    public static class GUIUtility
+    {
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint)
+        {
+            Vector3 p = new Vector3(pivotPoint.x, pivotPoint.y, 0f);
+            GUI.matrix = Matrix4x4.TRS(p, Quaternion.Euler(0f, 0f, angle), Vector3.one)
+                       * Matrix4x4.TRS(-p, Quaternion.identity, Vector3.one) * GUI.matrix;
+        }
+    }
+}

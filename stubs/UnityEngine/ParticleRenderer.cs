@@ -1,0 +1,5 @@
+// Stand-in for the engine's legacy ParticleRenderer.
+namespace UnityEngine
+{
+    public class ParticleRenderer : Renderer { }
+}

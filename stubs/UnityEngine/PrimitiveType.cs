@@ -1,0 +1,5 @@
+// Stand-in for the engine's PrimitiveType (GameObject.CreatePrimitive).
+namespace UnityEngine
+{
+    public enum PrimitiveType { Sphere = 0, Cube = 3 }
+}

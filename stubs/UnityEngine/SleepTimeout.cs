@@ -1,0 +1,8 @@
+// Stand-in for the engine's SleepTimeout constants.
+namespace UnityEngine
+{
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+    }
+}

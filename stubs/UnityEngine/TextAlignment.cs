@@ -1,0 +1,5 @@
+// Stand-in for the engine's TextAlignment.
+namespace UnityEngine
+{
+    public enum TextAlignment { Left, Center }
+}

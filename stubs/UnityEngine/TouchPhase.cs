@@ -1,0 +1,5 @@
+// Stand-in for the engine's TouchPhase.
+namespace UnityEngine
+{
+    public enum TouchPhase { Began, Moved, Ended = 3 }
+}
