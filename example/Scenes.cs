@@ -12,9 +12,44 @@ public static partial class Scenes
     public static void Register()
     {
         EngineLoop.RegisterScene(0, "Start", BuildStart);
-        EngineLoop.RegisterScene(1, "Region Map", () => { });
-        EngineLoop.RegisterScene(2, "Guidance Tool", () => { });
-        EngineLoop.RegisterScene(3, "Diving Tool", () => { });
+        EngineLoop.RegisterScene(1, "Region Map", BuildRegionMap);
+        EngineLoop.RegisterScene(2, "Guidance Tool", BuildGuidanceTool);
+        EngineLoop.RegisterScene(3, "Diving Tool", BuildDivingTool);
+    }
+
+    // Each scene is put together from parts, one file each (example/Scene*.cs).
+    static partial void BuildAppWide(int level);
+    static partial void BuildAccount();
+    static partial void BuildMap();
+    static partial void BuildLicences();
+    static partial void BuildShop();
+    static partial void BuildGuidance();
+    static partial void BuildTourEditor();
+    static partial void BuildDiving();
+
+    static void BuildRegionMap()
+    {
+        BuildAppWide(1);
+        BuildAccount();
+        BuildMap();
+        BuildLicences();
+        BuildShop();
+        Activate();
+    }
+
+    static void BuildGuidanceTool()
+    {
+        BuildAppWide(2);
+        BuildGuidance();
+        BuildTourEditor();
+        Activate();
+    }
+
+    static void BuildDivingTool()
+    {
+        BuildAppWide(3);
+        BuildDiving();
+        Activate();
     }
 
     /// <summary>Scene 0: the objects that live through the whole run.</summary>
@@ -26,8 +61,11 @@ public static partial class Scenes
         appConfig.showcaseReefs = new List<string> { "EG_MPN001" };
         appConfig.reefsInStreamingAssets = new List<string>();
         appConfig.bundleServerUrls = new[] { new Uri(Path.Combine(Host.DataDir, "server")).AbsoluteUri };
+        appConfig.licenseApiURL = "127.0.0.1:" + Host.Server.Port;
+        appConfig.useHTTPS = false;
         Add<ReefBundle>(config);
         Add<RegionBundle>(config);
+        Add<GoogleAnalyticsV3>(config);
 
         Add<AppController>(Object("App Controller")).appConfigObject = config;
         Add<ReefBundleVersioning>(Object("ReefBundleVersioning"));

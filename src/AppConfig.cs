@@ -17,7 +17,7 @@ using WbTools;
 public class AppConfig : MonoBehaviour
 {    
 	public const string 	DOWNLOAD_TYPE_REEF			= "reef";
-    private const string    licenseApiURL               = "license.vendor.example";
+    public string           licenseApiURL               = "license.vendor.example";
 
 	// Inspector properties
 	[SerializeField]
