@@ -1,5 +1,5 @@
-// The user's actions, one a line: frames N, click PATH, type PATH TEXT, select PATH VALUE,
-// toggle PATH on|off, key NAME, mouse X Y down|up|move, show PATH, quit.
+// The user's actions, one a line: frames N, click PATH, hover PATH, type PATH TEXT, select PATH VALUE,
+// toggle PATH on|off, key NAME, mouse X Y down|up|move, wheel D, show PATH, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,6 +13,13 @@ public static class Actions
         string[] words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return true;
         string rest = words.Length > 2 ? words[2] : "";
+        if (words.Length > 1 && words[0] != "mouse" && words[0] != "key" && words[0] != "frames")
+        {
+            // A path may hold spaces ("UI Root/..."): it is the longest leading part that names an active object.
+            string args = line.Trim().Substring(words[0].Length).Trim();
+            for (int end = args.Length; end > 0; end = args.LastIndexOf(' ', end - 1))
+                if (GameObject.Find(args.Substring(0, end)) != null) { words[1] = args.Substring(0, end); rest = args.Substring(end).Trim(); break; }
+        }
         switch (words[0])
         {
             case "quit":
@@ -22,6 +29,9 @@ public static class Actions
                 return true;
             case "click":
                 UICamera.Click(Find(words[1]));
+                break;
+            case "hover":
+                UICamera.Hover(Find(words[1]));
                 break;
             case "type":
                 Find(words[1]).GetComponent<UIInput>().value = rest;
@@ -41,7 +51,14 @@ public static class Actions
                 Input.SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture),
                                                    float.Parse(xy[1], CultureInfo.InvariantCulture), 0));
                 if (what != "move") Input.SetMouseButton(0, what == "down");
+                UICamera.Pointer(what == "move" ? (bool?)null : what == "down");
                 break;
+            case "wheel":
+                // The mouse wheel turned by D for one frame ("Mouse ScrollWheel" axis).
+                Input.SetAxis("Mouse ScrollWheel", float.Parse(words[1], CultureInfo.InvariantCulture));
+                EngineLoop.Frame();
+                Input.SetAxis("Mouse ScrollWheel", 0f);
+                return true;
             case "show":
                 foreach (string text in Show(words[1])) Console.WriteLine("  " + text);
                 return true;
@@ -53,12 +70,12 @@ public static class Actions
         return true;
     }
 
-    /// <summary>The texts of the active labels under a path.</summary>
+    /// <summary>The texts of the active labels under a path (not those faded out: a widget on the way up at alpha 0).</summary>
     public static List<string> Show(string path)
     {
         List<string> texts = new List<string>();
         foreach (UILabel label in Find(path).GetComponentsInChildren<UILabel>())
-            if (label.enabled) texts.Add(label.text);
+            if (label.enabled && Array.TrueForAll(label.GetComponentsInParent<UIWidget>(), w => w.alpha > 0.001f)) texts.Add(label.text);
         return texts;
     }
 

@@ -69,7 +69,7 @@ public static partial class Scenes
 
         Add<AppController>(Object("App Controller")).appConfigObject = config;
         Add<ReefBundleVersioning>(Object("ReefBundleVersioning"));
-        Add<AudioFiles>(Object("AudioFiles"));
+        AddAudioClips(Add<AudioFiles>(Object("AudioFiles")));
         Add<EventManager>(Object("EventManager"));
         Activate();
     }
@@ -105,9 +105,16 @@ public static partial class Scenes
         return component;
     }
 
+    static readonly List<Action> late = new List<Action>();
+
+    /// <summary>Wiring to run once every part of the scene is built (references to another part's objects).</summary>
+    public static void Late(Action wiring) { late.Add(wiring); }
+
     /// <summary>Switches the new root objects on: their components wake as in a loaded scene.</summary>
     public static void Activate()
     {
+        foreach (Action wiring in late.ToArray()) wiring();
+        late.Clear();
         foreach (GameObject root in pending) root.SetActive(true);
         pending.Clear();
     }

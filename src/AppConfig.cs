@@ -489,7 +489,7 @@ public class AppConfig : MonoBehaviour
     {
         int firstDecimalIndex = versionString.IndexOf(".", 0);
         int secondDecimalIndex = versionString.IndexOf(".", firstDecimalIndex+1);
-        string tempString = versionString.Substring(0, secondDecimalIndex)+versionString.Substring(secondDecimalIndex+1);
+        string tempString = versionString.Substring(0, firstDecimalIndex+1)+versionString.Substring(firstDecimalIndex+1, secondDecimalIndex-firstDecimalIndex-1).PadLeft(3, '0')+versionString.Substring(secondDecimalIndex+1).Trim().PadLeft(3, '0');
         return float.Parse(tempString);
     }
 
@@ -2225,7 +2225,7 @@ public class AppConfig : MonoBehaviour
         }
         if(node.HasChildNodes)
         {
-            for(int i = 0; i < node.ChildNodes.Count - 1; i++)
+            for(int i = 0; i < node.ChildNodes.Count; i++)
             {
                 newPrices.Add( float.Parse(node.ChildNodes[i].InnerText) / 100f);
             }

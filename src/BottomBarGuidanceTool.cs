@@ -257,7 +257,7 @@ public class BottomBarGuidanceTool : MonoBehaviour
             }
             Int32 duration;
             Int32 distance;
-            Overview.GetTourValues(tour, out duration, out distance);
+            Overview.GetTourValues(tour, out distance, out duration);
             newItemTransform.GetChild(4).GetChild(1).GetComponent<UILabel>().text = distance.ToString();
             newItemTransform.GetChild(5).gameObject.SetActive(false);
             newItemTransform.GetChild(1).GetComponent<SetObjectsColour>().SetColours();

@@ -211,7 +211,7 @@ public class Header : MonoBehaviour
 
     private void LoadUserData()
     {
-        // Nothing is updated while the role is still NOT_SET.
+        // Nothing is updated while the role is still NONE (no user).
         if(appConfig.userRole != AppConfig.LoginStatus.NONE)
         {
             if (appConfig.userRole == AppConfig.LoginStatus.USER || appConfig.userRole == AppConfig.LoginStatus.USER_OFFLINE)

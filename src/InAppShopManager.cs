@@ -251,6 +251,7 @@ public class InAppShopManager : MonoBehaviour
 		if (Debug.isDebugBuild)
 			Debug.Log("Purchase complete");
 		ShowPopup("dialogPCPaymentSuccessful");
+		purchaseItem.SetPurchasedItem(purchaseItem.InitiatedItem);
         SendPurchaseEvent(purchaseItem, purchaseItem.PurchasedItem);
 		GetFocusBack();
 	}

@@ -44,7 +44,7 @@ public class LabelOffsetContainer
     }
 }
 
-public class LabelOffset
+[XmlType("LabelOffsetEntry")] public class LabelOffset
 {
     [XmlAttribute("xOffset")]
     public float xOffset;

@@ -786,10 +786,10 @@ public class LicenseManager : MonoBehaviour
 
     void OnDownloadCancel(string itemType, string itemId)
     {
-        // Resets the shared cancel request set by OnReefDownloadCancelClick once the cancel has
-        // been reported.
-        cancel = false;
-        reefId = null;
+        // Resets the shared cancel request set by OnReefDownloadCancelClick once the last bundle of
+        // the reef has reported its cancel.
+        cancel = cancel && appConfig.HasDownload(itemType, reefId);
+        if (!cancel) reefId = null;
 
         foreach (GameObject item in reefItems)
         {
@@ -951,6 +951,7 @@ public class LicenseManager : MonoBehaviour
                 }
 
                 goRightContainer.SetActive(false);
+                currentSubregion = -1;
             }
 
             subregionContainer.SetActive(true);
@@ -985,7 +986,7 @@ public class LicenseManager : MonoBehaviour
         SetCurrentSubregion(subregion);
 
         if (prevRegion < 0 && (currentSubregion == tempSubregion) ||
-           (prevRegion >= 0 && subregion.name == regionItems[prevRegion].subregions[currentSubregion].name
+           (prevRegion == currentRegion && subregion.name == regionItems[currentRegion].subregions[currentSubregion].name
                 && currentSubregion == tempSubregion)
            )
         {

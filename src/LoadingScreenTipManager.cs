@@ -34,12 +34,11 @@ public static class LoadingScreenTipManager
         // The loop compares against the previous tip so the same tip never shows twice in a row.
         int oldTipNumber = currentTipNumber;
         do{
-            // Random.Range with ints excludes the upper bound, so with a count of 40 the tips
-            // drawn are 1 to 39. The loop never ends if the count is 2, because the only value
-            // drawn is 1 and the start value is also 1.
-            currentTipNumber = UnityEngine.Random.Range(1, MaxNumberOfTipsInStringsXML);
+            // Random.Range with ints excludes the upper bound, so count + 1 draws the tips 1 to
+            // count. With a single tip there is no other one to draw, so the loop stops at once.
+            currentTipNumber = UnityEngine.Random.Range(1, MaxNumberOfTipsInStringsXML + 1);
         }
-        while(currentTipNumber == oldTipNumber);
+        while(currentTipNumber == oldTipNumber && MaxNumberOfTipsInStringsXML > 1);
     }
 
 

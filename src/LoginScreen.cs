@@ -427,7 +427,7 @@ public class LoginScreen : MonoBehaviour {
 
             // Unlike auto-login, an expired cached user falls through to the no-connection message
             // instead of a separate notice.
-            if (File.Exists (AppConfig.GetUserPath () + initialPathChar + "User.xml") && !appConfig.userExpired) {
+            if (File.Exists (AppConfig.GetUserPath () + initialPathChar + "User.xml") && appConfig.LoadUser() && !appConfig.userExpired) {
 				// use older login credentials when offline
 				offlineLogin = true;
 				appConfig.LoadUser();

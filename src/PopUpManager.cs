@@ -392,7 +392,7 @@ public class PopUpManager : MonoBehaviour
         {
             popUpAlertText.text = dialogBuyReefLicenseFailure103;
         }
-        else if (errorCode == 104)
+        else if (errorCode == 123)
         {
             popUpAlertText.text = dialogBuyReefLicenseFailure123;
         }

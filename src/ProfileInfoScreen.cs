@@ -469,7 +469,7 @@ public class ProfileInfoScreen : MonoBehaviour
 		SetCurrentOrganisation();
 		SetCurrentTraining();
 		string abbreviation = string.Empty;
-		if (currentOrganisation > 0 && currentOrganisation < organisations.organisations.Count && currentTraining >= 0 && currentTraining < organisations.organisations[currentOrganisation-1].certifications.Count) {
+		if (currentOrganisation > 0 && currentOrganisation <= organisations.organisations.Count && currentTraining >= 0 && currentTraining < organisations.organisations[currentOrganisation-1].certifications.Count) {
 			abbreviation = organisations.organisations[currentOrganisation-1].certifications[currentTraining].abbreviation;
 		}
 		// The tank label is passed, such as "7+7", not its litre value. It is empty if the index

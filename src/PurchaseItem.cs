@@ -7,7 +7,7 @@ using System.Security.Cryptography;
 public class PurchaseItem
 {
     private PurchaseState purchaseState;
-    public PurchaseState PurchaseState;
+    public PurchaseState PurchaseState { get { return purchaseState; } }
     protected int itemId;
     public string currencyCode;
     protected PurchasableItem initiatedItem;
@@ -16,7 +16,7 @@ public class PurchaseItem
     public bool eventSent = false;
     public PurchaseItem(int id, PurchasableItem item)
     {
-        // global:: is needed because the public field PurchaseState shadows the enum's name.
+        // global:: is needed because the public property PurchaseState shadows the enum's name.
         purchaseState = global::PurchaseState.None;
         itemId = id;
         initiatedItem = item;

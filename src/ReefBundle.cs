@@ -418,8 +418,8 @@ public class ReefBundle : MonoBehaviour
                     _hotspots = ReefConfig.LoadUserHotspotsForReef(reefId);
 
                     // Record the type only after success, so a failed load leaves the type of the
-                    // bundle that is actually held.
-                    thisBundleType = reefBundleType;
+                    // bundle that is actually held; a picture bundle leaves the reef bundle's type.
+                    if (reefBundleType != ReefBundleTypes.ImageBundle) thisBundleType = reefBundleType;
 
                     onComplete(reefBundleType, _reef, reefId);
 
@@ -488,15 +488,15 @@ public class ReefBundle : MonoBehaviour
         bool result = false;
         if (reefBundleType == ReefBundleTypes.HighResReefBundle)
         {
-            result = (_reefBundle.name == reefId) && reefBundleType == thisBundleType;
+            result = (_reefBundle.name == reefId + "_HighRes") && reefBundleType == thisBundleType;
         }
         else if (reefBundleType == ReefBundleTypes.MediumResReefBundle)
         { 
-            result = (_reefBundle.name == reefId) && reefBundleType == thisBundleType;
+            result = (_reefBundle.name == reefId + "_MedRes") && reefBundleType == thisBundleType;
         }
         else if (reefBundleType == ReefBundleTypes.ImageBundle)
         {
-            result = (_reefBundle.name == reefId) && reefBundleType == thisBundleType;
+            result = (_pictureBundle != null && _pictureBundle.name == reefId + "_Pics");
         }
         else
         {

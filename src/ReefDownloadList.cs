@@ -261,9 +261,10 @@ public class ReefDownloadList: MonoBehaviour
 
     public void OnCancelled(string itemType, ReefBundle.ReefBundleTypes reefBundleType, string itemId)
 	{
-        // AppConfig's confirmation clears the shared cancel state set by OnDownloadCancelClick.
-        cancel = false;
-		cancelItemId = null;
+        // AppConfig's confirmation for the last bundle of the reef clears the shared cancel state
+        // set by OnDownloadCancelClick.
+        cancel = cancel && appConfig.HasDownload(itemType, cancelItemId);
+		if (!cancel) cancelItemId = null;
 	}
 
 	public void OnArrowUpClick()

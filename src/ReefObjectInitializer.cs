@@ -287,9 +287,9 @@ public class ReefObjectInitializer
 						num++;									
 					}
 
-					// User hotspots are added inside the loop, once for each child found under the
-					// hotspots root.
-					if (reefBundle != null && reefBundle.userHotspots != null)
+					// User hotspots are added once, with the first child found under the hotspots
+					// root (the replaced placeholders stay until the end of the frame).
+					if (reefBundle != null && reefBundle.userHotspots != null && tr.parent.GetChild(0) == tr)
 					{
 						foreach (ReefConfig.Hotspot hotspot in reefBundle.userHotspots)
 						{
@@ -301,8 +301,8 @@ public class ReefObjectInitializer
 				
 				if (tr.parent.name == Overview.STR_INFO_CURRENTS)
 				{
-					// Slots 1–3 are overwritten by every entry under the currents root, so after
-					// the scan they hold the last such entry. Only the layers differ by name.
+					// Slots 1–3 hold the entries named by time of day (morning, noon, afternoon);
+					// "afternoon" also contains "noon", so its noon layer is overwritten below.
 					Overview.mInst.mCurrents[0] = null;
 					
 					if (tr.name.Contains(Overview.STR_CURRENT_MORNING))
@@ -311,14 +311,13 @@ public class ReefObjectInitializer
 						Overview.mInst.mCurrents[1] = tr.gameObject;
 					}
 					
-					Overview.mInst.mCurrents[1] = tr.gameObject;
 					
 					if (tr.name.Contains(Overview.STR_CURRENT_NOON))
 					{							
 						tr.gameObject.layer = LayerMask.NameToLayer(Overview.STR_LAYER_NOON_LAYER);
 					}
 					
-					Overview.mInst.mCurrents[2] = tr.gameObject;
+					if (tr.name.Contains(Overview.STR_CURRENT_NOON) && !tr.name.Contains(Overview.STR_CURRENT_AFTERNOON)) Overview.mInst.mCurrents[2] = tr.gameObject;
 					
 					if (tr.name.Contains(Overview.STR_CURRENT_AFTERNOON))
 					{							
@@ -326,7 +325,7 @@ public class ReefObjectInitializer
 					}
 					
 					
-					Overview.mInst.mCurrents[3] = tr.gameObject;
+					if (tr.name.Contains(Overview.STR_CURRENT_AFTERNOON)) Overview.mInst.mCurrents[3] = tr.gameObject;
 				}
 				
 				if (tr.parent.name == Overview.STR_INFO_TOURS)

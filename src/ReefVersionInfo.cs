@@ -449,13 +449,13 @@ public class ReefBundleVersioning : MonoBehaviour
 			String versionCleanedString;
 			
 			if (buildVersionInts.Length > 2){
-				// With three or more parts the third is zero-padded to two digits and appended
-				// after the minor part, so "1.0.70" becomes "1.070" and parses to 1.07; parts
-				// beyond the third are ignored.
-				versionCleanedString = "" + buildVersionInts[0] + "." + buildVersionInts[1] + buildVersionInts[2].ToString("00");
+				// With three or more parts the minor and the third part are zero-padded to three
+				// digits each, so "1.0.70" becomes "1.000070" and "1.10.0" (1.010000) stays above
+				// "1.9.0" (1.009000); parts beyond the third are ignored.
+				versionCleanedString = "" + buildVersionInts[0] + "." + buildVersionInts[1].ToString("000") + buildVersionInts[2].ToString("000");
 			}
 			else{
-				versionCleanedString = "" + buildVersionInts[0] + "." + buildVersionInts[1];
+				versionCleanedString = "" + buildVersionInts[0] + "." + buildVersionInts[1].ToString("000");
 			}
 			
 			// Invariant culture keeps the dot as the decimal separator whatever the device locale

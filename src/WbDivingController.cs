@@ -288,7 +288,7 @@ public class WbDivingController : MonoBehaviour {
 			airPressure = 1.0f;
 		}
 		
-		airTankLevel -= (((float)(System.DateTime.Now - lastFrameDivingTime).Milliseconds * (timeScale) ) / 1000.0f / 60.0f) * airPressure
+		airTankLevel -= (((float)(System.DateTime.Now - lastFrameDivingTime).TotalMilliseconds * (timeScale) ) / 1000.0f / 60.0f) * airPressure
 			* minuteVolume;
 		
 		// Keeps the level between 0 and capacity.
@@ -305,7 +305,7 @@ public class WbDivingController : MonoBehaviour {
 			if (lastFrameDivingTime.Ticks == 0) {
 				lastFrameDivingTime = System.DateTime.Now;
 			}
-			divingTime += (System.DateTime.Now - lastFrameDivingTime).Milliseconds * (timeScale);
+			divingTime += (float)(System.DateTime.Now - lastFrameDivingTime).TotalMilliseconds * (timeScale);
 			
 			// Capacity is recomputed before consumption so the clamp uses the current capacity.
 			reInitializeAirTank();

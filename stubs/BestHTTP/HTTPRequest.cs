@@ -33,7 +33,7 @@ namespace BestHTTP
         /// <summary>Redirects are not followed, so the current address is always the requested one.</summary>
         public Uri CurrentUri { get { return Uri; } }
 
-        /// <summary>Kept as set; the stand-in reaches only plain-HTTP loopback servers.</summary>
+        /// <summary>Kept as set; the stand-in reaches only plain-HTTP loopback servers (https addresses go out as http).</summary>
         public bool UseAlternateSSL { get; set; }
 
         /// <summary>Null until the request has ended; set when it failed or was refused (non-loopback host).</summary>
@@ -56,7 +56,9 @@ namespace BestHTTP
                 Finish();
                 return this;
             }
-            HttpRequestMessage message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, Uri);
+            // The loopback stand-in server has no TLS: an https address on it is sent as plain http.
+            Uri target = Uri.Scheme == Uri.UriSchemeHttps ? new UriBuilder(Uri) { Scheme = Uri.UriSchemeHttp }.Uri : Uri;
+            HttpRequestMessage message = new HttpRequestMessage(method == HTTPMethods.Post ? HttpMethod.Post : HttpMethod.Get, target);
             if (method == HTTPMethods.Post)
                 message.Content = new FormUrlEncodedContent(fields);
             sending = SendAsync(message);

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's NGUITools: the helpers the app calls (activation, lookup, children, screen size); sounds are not played.
+// Stand-in for NGUI's NGUITools: the helpers the app calls (activation, lookup, children, screen size); a sound is printed, not played.
 using UnityEngine;
 
 public static class NGUITools
@@ -63,8 +63,12 @@ public static class NGUITools
         Object.Destroy(obj);
     }
 
-    /// <summary>Plays nothing: there is no audio output.</summary>
-    public static AudioSource PlaySound(AudioClip clip, float volume) { return null; }
+    /// <summary>Prints the sound NGUI would play (there is no audio output).</summary>
+    public static AudioSource PlaySound(AudioClip clip, float volume)
+    {
+        if (clip != null && volume > 0.01f) Debug.Log("sound: " + clip.name);
+        return null;
+    }
 
     /// <summary>World-space middle points of the camera's left, top, right and bottom edges, halfway between its clip planes.</summary>
     public static Vector3[] GetSides(Camera cam)

@@ -63,6 +63,29 @@ public class UICamera : MonoBehaviour
         go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
     }
 
+    /// <summary>Stand-in only: the mouse over the 3D view, on no widget, as NGUI reports it: hover, and a press
+    /// (down true/false; null: a move) go to fallThrough.</summary>
+    public static void Pointer(bool? down)
+    {
+        if (hoveredObject != fallThrough)
+        {
+            if (hoveredObject != null) Notify(hoveredObject, "OnHover", false);
+            hoveredObject = fallThrough;
+            if (fallThrough != null) Notify(fallThrough, "OnHover", true);
+        }
+        if (down.HasValue) Notify(fallThrough, "OnPress", down.Value);
+    }
+
+    /// <summary>Stand-in only: the mouse coming to rest on go (null: on nothing): OnHover(false) to the old object, OnHover(true) to go.</summary>
+    public static void Hover(GameObject go)
+    {
+        if (currentCamera == null && sList.Count > 0) currentCamera = sList[0].GetComponent<Camera>();
+        if (hoveredObject == go) return;
+        if (hoveredObject != null) Notify(hoveredObject, "OnHover", false);
+        hoveredObject = go;
+        if (go != null) Notify(go, "OnHover", true);
+    }
+
     /// <summary>Stand-in only: a user's mouse click on go (null: on nothing) as NGUI delivers it: hover, press, select, release, click.</summary>
     public static void Click(GameObject go)
     {

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public static int loadedLevel { get; private set; } = -1;
         public static string loadedLevelName { get; private set; } = "";
-        public static bool isLoadingLevel { get { return EngineLoop.LoadPending; } }
         internal static void SetLevel(int index, string name) { loadedLevel = index; loadedLevelName = name; }
         internal static void ResetLevel() { SetLevel(-1, ""); }
 
@@ -38,12 +37,11 @@ namespace UnityEngine
                 op.Finish();
                 return op;
             }
-            EngineLoop.loadingOps++;
             EngineLoop.tickers.Add(() =>
             {
                 op.progress = Math.Min(0.9f, op.progress + 0.3f);
                 if (op.progress < 0.9f || !op.allowSceneActivation) return true;
-                EngineLoop.RequestLoad(index, false, () => { EngineLoop.loadingOps--; op.Finish(); });
+                EngineLoop.RequestLoad(index, false, op.Finish);
                 return false;
             });
             return op;

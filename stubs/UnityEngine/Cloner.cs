@@ -72,7 +72,7 @@ namespace UnityEngine
                 bool all = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(Fields))
                 {
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                     if (!all && (!(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.IsInitOnly || !Serializable(f.FieldType))) continue;
                     f.SetValue(to, Copy(f.GetValue(from), map));
                 }
@@ -86,7 +86,7 @@ namespace UnityEngine
             if (t.IsGenericType) return t.GetGenericTypeDefinition() == typeof(List<>) && Serializable(t.GetGenericArguments()[0]);
             if (t.IsInterface || t.IsAbstract || typeof(Delegate).IsAssignableFrom(t)) return false;
             if (t.Namespace == "UnityEngine" && t.IsValueType) return true;
-            return (t.Attributes & TypeAttributes.Serializable) != 0 && (t.Namespace == null || !t.Namespace.StartsWith("System"));
+            return t.IsDefined(typeof(SerializableAttribute), false) && (t.Namespace == null || !t.Namespace.StartsWith("System"));
         }
 
         static object Copy(object v, Dictionary<object, object> map)
@@ -109,7 +109,7 @@ namespace UnityEngine
                 foreach (object item in (IList)v) list.Add(Copy(item, map));
                 return list;
             }
-            if ((t.Attributes & TypeAttributes.Serializable) == 0 || (t.Namespace != null && t.Namespace.StartsWith("System"))) return v;
+            if (!t.IsDefined(typeof(SerializableAttribute), false) || (t.Namespace != null && t.Namespace.StartsWith("System"))) return v;
             object copy = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
                 ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
             map[v] = copy;

@@ -9,21 +9,15 @@ namespace UnityEngine
 
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
         public Component GetComponent(System.Type type) { return gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : class { return gameObject.GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
         public T[] GetComponentsInParent<T>() where T : class { return gameObject.GetComponentsInParent<T>(); }
 
-        public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 
         // Unity 4 shortcuts.
         public Renderer renderer { get { return gameObject.renderer; } }
-        public Collider collider { get { return gameObject.collider; } }
         public Camera camera { get { return gameObject.camera; } }
         public Light light { get { return gameObject.light; } }
         public AudioSource audio { get { return gameObject.audio; } }
-        public Animation animation { get { return gameObject.animation; } }
     }
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
         static readonly List<(Object obj, float due)> destroyQueue = new List<(Object, float)>();
         static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
         static readonly List<(int level, bool additive, Action done)> pendingLoads = new List<(int, bool, Action)>();
-        internal static int loadingOps;
         internal static string resourcesPath;
 
         public static void Setup(string resourcesPath, string dataPath, string streamingAssetsPath, string persistentDataPath)
@@ -55,6 +54,7 @@ namespace UnityEngine
             MonoBehaviour[] bs = behaviours.ToArray();
             foreach (MonoBehaviour b in bs)
                 if (b.live && !b.started) { b.started = true; Messages.Send(b, "Start", null); }
+            if (Input.GetMouseButtonDown(0)) MouseDown();
             Phase(bs, "FixedUpdate");
             Phase(bs, "Update");
             foreach (var inv in invokes.ToArray())
@@ -71,6 +71,23 @@ namespace UnityEngine
             Input.EndFrame();
             behaviours.RemoveAll(b => b.destroyed);
             coroutines.RemoveAll(c => c.done);
+        }
+
+        /// The engine's OnMouseDown: the collider under the pointer as a scene camera sees it (the last camera
+        /// first; NGUI cameras are left to NGUI) gets the message.
+        static void MouseDown()
+        {
+            Camera[] cameras = Camera.allCameras;
+            for (int i = cameras.Length - 1; i >= 0; i--)
+            {
+                if (Array.Exists(cameras[i].gameObject.GetComponents<Component>(), c => c.GetType().Name == "UICamera")) continue;
+                Ray ray = cameras[i].ScreenPointToRay(Input.mousePosition);
+                if (Physics.Raycast(ray, out RaycastHit hit, cameras[i].farClipPlane, cameras[i].cullingMask))
+                {
+                    hit.collider.gameObject.SendMessage("OnMouseDown", null, SendMessageOptions.DontRequireReceiver);
+                    return;
+                }
+            }
         }
 
         static void Phase(MonoBehaviour[] bs, string message)
@@ -97,7 +114,6 @@ namespace UnityEngine
                 if (go && go.transform.parent == null) DestroyNow(go);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); tickers.Clear();
             invokes.Clear(); destroyQueue.Clear(); scenes.Clear(); pendingLoads.Clear();
-            loadingOps = 0;
             quitting = false;
             Time.Reset();
             Input.Reset();
@@ -119,7 +135,6 @@ namespace UnityEngine
             return -1;
         }
         internal static bool HasScene(int index) { return scenes.ContainsKey(index); }
-        internal static bool LoadPending { get { return pendingLoads.Count > 0 || loadingOps > 0; } }
 
         /// The load happens at the start of the next frame.
         internal static bool RequestLoad(int index, bool additive, Action done)

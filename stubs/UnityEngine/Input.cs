@@ -24,10 +24,17 @@ namespace UnityEngine
             if (axes.TryGetValue(axisName, out float v)) return v;
             if (axisName == "Mouse X") return (mouse.x - lastMouse.x) * 0.1f;
             if (axisName == "Mouse Y") return (mouse.y - lastMouse.y) * 0.1f;
+            if (keyAxes.TryGetValue(axisName, out KeyCode[] k)) return (GetKey(k[0]) || GetKey(k[1]) ? 1f : 0f) - (GetKey(k[2]) || GetKey(k[3]) ? 1f : 0f);
             return 0f;
         }
-        public static bool GetButton(string buttonName) { return false; }
-        public static bool GetButtonDown(string buttonName) { return false; }
+        /// The engine's default key axes: "Vertical" W/Up and S/Down, "Horizontal" D/Right and A/Left.
+        static readonly Dictionary<string, KeyCode[]> keyAxes = new Dictionary<string, KeyCode[]>
+        {
+            { "Vertical", new[] { KeyCode.W, KeyCode.UpArrow, KeyCode.S, KeyCode.DownArrow } },
+            { "Horizontal", new[] { KeyCode.D, KeyCode.RightArrow, KeyCode.A, KeyCode.LeftArrow } },
+        };
+        public static bool GetButton(string buttonName) { return keyAxes.TryGetValue(buttonName, out KeyCode[] k) && System.Array.Exists(k, GetKey); }
+        public static bool GetButtonDown(string buttonName) { return GetButton(buttonName); }
 
         public static int touchCount { get { return 0; } }
         public static Touch GetTouch(int index) { throw new System.ArgumentException("Index out of bounds."); }

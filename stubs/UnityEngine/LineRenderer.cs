@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public class LineRenderer : Renderer
     {
-        Vector3[] m_Positions = new Vector3[0];
+        Vector3[] m_Positions = new Vector3[2];   // as the engine: a new line has two points
         Color m_StartColor = Color.white, m_EndColor = Color.white;
         float m_StartWidth = 1f, m_EndWidth = 1f;
 

@@ -48,7 +48,6 @@ namespace UnityEngine
         {
             return Cloner.Instantiate(original, t => { t.position = position; t.rotation = rotation; });
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
 
         public static Object FindObjectOfType(Type type)
         {

@@ -30,9 +30,12 @@ namespace UnityEngine
 
         public bool isDone { get; private set; }
         public float progress { get; private set; }
-        public string error { get; private set; }
-        public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
-        public string text { get { return m_bytes == null ? "" : new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
+        /// After Dispose the engine's WWW has no native object left: error, bytes and text throw NullReferenceException.
+        public string error { get { Alive(); return m_error; } private set { m_error = value; } }
+        public byte[] bytes { get { Alive(); return m_bytes ?? new byte[0]; } }
+        public string text { get { Alive(); return m_bytes == null ? "" : new UTF8Encoding(false).GetString(m_bytes).TrimStart('\uFEFF'); } }
+        string m_error;
+        void Alive() { if (disposed) throw new NullReferenceException("The WWW has been disposed."); }
         /// The downloaded zip as an AssetBundle (null when it failed or is not a zip).
         public AssetBundle assetBundle
         {
