@@ -16,7 +16,7 @@ public static class Program
         Console.WriteLine("data folder: " + Host.DataDir);
         TextReader input = script != null ? new StreamReader(script) : Console.In;
         string line;
-        while ((line = input.ReadLine()) != null)
+        while (!UnityEngine.EngineLoop.quitting && (line = input.ReadLine()) != null)
         {
             try
             {

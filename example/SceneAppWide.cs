@@ -75,7 +75,7 @@ public static partial class Scenes
         BackButton back = AwPut<BackButton>(backObject, b => { b.hamburgerManager = menu; b.settingsGO = panel; });
         menu.backButton = back;
         AwButton(P + "btn_back", null, back, "BackClicked");
-        AwPut<TooltipTrigger>(backObject, t => { t.key = "tooltipBack"; t.goExtractLeft = null; });
+        AwPut<TooltipTrigger>(backObject, t => t.key = "tooltipBack");
         AwPut<TooltipTrigger>(Object(P + "MainMenu/btn_settings"), t => t.key = "tooltipSettings");
         GameObject tooltipObject = Object(P + "Tooltip");
         UIWidget tooltipWidget = tooltipObject.AddComponent<UIWidget>();
@@ -121,6 +121,19 @@ public static partial class Scenes
                 h.goSettings = panel; h.backButton = backObject; h.mainMenu = menuObject;
                 h.containerAmvTank = Object(P + "Header/AmvTankContainer");
             });
+
+            // The question popup of the quit button.
+            GameObject question = Object(P + "PopUps/PopUpQuestion");
+            question.AddComponent<UIWidget>();
+            question.AddComponent<UIPanel>();
+            UILabel questionText = AwLabel(P + "PopUps/PopUpQuestion/Label", null);
+            PopUpManager popup = question.AddComponent<PopUpManager>();
+            popup.goPopUpQuestion = question;
+            popup.popUpQuestionText = questionText;
+            popup.popUpYesButton = AwLabel(P + "PopUps/PopUpQuestion/ButtonYes/Label", "buttonYes");
+            AwButton(P + "PopUps/PopUpQuestion/ButtonYes", null, popup, "OnYesClick");
+            AwButton(P + "PopUps/PopUpQuestion/ButtonCancel", null, popup, "OnLaterOKClick");
+            question.SetActive(false);
         }
 
         // References to the other parts' objects, once every part is built.
@@ -146,21 +159,12 @@ public static partial class Scenes
                 menu.widgetsToToggle.Add(menu.licenseManager);
                 AwButton(P + "MainMenu/btn_licenseManager", "licenseManager", menu, "ShowWidget", menu.licenseManager);
             }
-            if (viewer != null && viewer.GetComponent<UIWidget>() != null)
+            if (viewer != null)
             {
                 back.mediaViewerGO = viewer;
-                menu.mediaViewer = viewer.GetComponent<UIWidget>();
+                menu.mediaViewer = viewer.GetComponent<UIWidget>() ?? viewer.AddComponent<UIWidget>();
                 menu.widgetsToToggle.Add(menu.mediaViewer);
-            }
-            foreach (ProfileInfoScreen profile in AwBuiltAll<ProfileInfoScreen>())
-                if (AwPlain(profile.goSettings, "goSettings")) profile.goSettings = panel;
-            foreach (Header header in AwBuiltAll<Header>())
-            {
-                if (AwPlain(header.goSettings, "goSettings")) header.goSettings = panel;
-                if (AwPlain(header.backButton, "backButton")) header.backButton = backObject;
-                if (AwPlain(header.mainMenu, "mainMenu")) header.mainMenu = menuObject;
-                if (AwPlain(header.goLicenseManager, "goLicenseManager") && licences != null) header.goLicenseManager = licences;
-                if (AwPlain(header.goPaymentScreen, "goPaymentScreen") && payment != null) header.goPaymentScreen = payment;
+                AwButton(P + "MainMenu/btn_mediaViewer", "mediaViewer", menu, "ShowWidget", menu.mediaViewer);
             }
         });
     }
@@ -188,19 +192,6 @@ public static partial class Scenes
             foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
                 if (t.name == name) return t.gameObject;
         return null;
-    }
-
-    static List<T> AwBuiltAll<T>() where T : Component
-    {
-        List<T> all = new List<T>();
-        foreach (GameObject root in pending) all.AddRange(root.GetComponentsInChildren<T>(true));
-        return all;
-    }
-
-    /// <summary>True for an empty reference or the plain stand-in object Add made for the field.</summary>
-    static bool AwPlain(GameObject go, string field)
-    {
-        return go == null || go.name == field && go.GetComponents<Component>().Length == 1;
     }
 
     /// <summary>A label; with a key it is localized by ReefLocalize.</summary>

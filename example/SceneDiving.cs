@@ -43,7 +43,7 @@ public static partial class Scenes
         WbImageProcessing image = Add<WbImageProcessing>(diver);
         CameraController camera = DiveAdd<CameraController>(diver, c => c.m_cController = character);
         GameObject upperWater = DivePlane("Water/Surface", 0f);
-        DiveAdd<WaterMobile>(upperWater, c => { });
+        Add<WaterMobile>(upperWater);
         GameObject lowerWater = DivePlane("Water/Underside", -0.05f);
         GameObject sky = Object("Sky");
         Add<TOD_Sky>(sky);
@@ -69,9 +69,10 @@ public static partial class Scenes
 
         GameObject deepPlane = DivePlane("Deep Water Plane", -30f);
         deepPlane.layer = LayerMask.NameToLayer(Overview.STR_LAYER_DEEP_WATER_PLANE_LAYER);
-        DiveAdd<WbDeepWaterPlane>(deepPlane, c => { });
-        GameObject ray = DivePlane("Sun Rays/Ray", 0f);
-        WbSunrayRotater rotater = DiveAdd<WbSunrayRotater>(ray, c => { });
+        Add<WbDeepWaterPlane>(deepPlane);
+        GameObject ray = Object("Sun Rays/Ray");
+        Add<MeshRenderer>(ray);
+        WbSunrayRotater rotater = Add<WbSunrayRotater>(ray);
         DiveAdd<WbSunLookAtPlayer>(Object("Sun Rays"), c =>
         {
             c.divingController = diver.transform;

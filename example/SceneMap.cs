@@ -183,6 +183,25 @@ public static partial class Scenes
         popup.popUpYesButton = Add<UILabel>(Object(p + "/btn_yes/label"));
         Add<UIWidget>(MapButton(p + "/btn_yes", popup, "OnYesClick").gameObject);
         popup.buttonCancel = MapButton(p + "/btn_cancel", popup, "OnLaterOKClick").gameObject;
+        // The other popups and panels it switches, as the account part's popups have them.
+        foreach (GameObject root in pending)
+            foreach (PopUpManager other in root.GetComponentsInChildren<PopUpManager>(true))
+                if (other != popup && popup.goRegisterScreen == null)
+                {
+                    popup.goPopUpHint = other.goPopUpHint; popup.goPopUpAlert = other.goPopUpAlert; popup.goPopUpQuestion = other.goPopUpQuestion;
+                    popup.goLoginRegisterBackground = other.goLoginRegisterBackground; popup.goRegisterScreen = other.goRegisterScreen;
+                    popup.goPopUpHint1Title = other.goPopUpHint1Title; popup.goPopUpAlertTitle = other.goPopUpAlertTitle;
+                    popup.goPopUpQuestionTitle = other.goPopUpQuestionTitle; popup.goPopUpReleaseNoteTitle = other.goPopUpReleaseNoteTitle;
+                    popup.goPopUpHint2Title = Add<UILabel>(Object(p + "/Title"));
+                }
+        Late(() =>
+        {
+            popup.goBottomBar = MapFind("BottomBar");
+            LicenseManager licences = null;
+            foreach (GameObject root in pending)
+                foreach (LicenseManager found in root.GetComponentsInChildren<LicenseManager>(true)) licences = found;
+            if (licences != null) popup.goLicenseManger = licences.gameObject;
+        });
         Wire(popup, 0);
         go.SetActive(false);
         return popup;

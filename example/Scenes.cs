@@ -147,6 +147,9 @@ public static partial class Scenes
         if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
         {
             if (owner == null || depth > 1 || t.IsAbstract || t == typeof(Transform) && owner == null) return null;
+            // A singleton is never a plain object: the scene's one instance, if there is one.
+            if (t.GetProperty("instance", BindingFlags.Static | BindingFlags.Public) != null)
+                return UnityEngine.Object.FindObjectOfType(t);
             GameObject go = new GameObject(name);
             go.transform.parent = owner.transform;
             if (t == typeof(GameObject)) return go;

@@ -209,6 +209,9 @@ public class GuidanceToolController : MonoBehaviour
         }
 
         Overview.Init();
+        Overview.AddClickShipListener(OnShipSceneClick);
+        Overview.AddClickTourListener(OnShipSceneClick);
+        Overview.AddClickHotspotListener(OnShipSceneClick);
 
         //
         // Setup Reef
@@ -227,7 +230,7 @@ public class GuidanceToolController : MonoBehaviour
             }
             
             bottomBar.SetValues(new GpsVector(_reef.lat, _reef.lon), satelliteImage, false, false, _reef.marinepark, _reef.wrecks, _reef.nightdive,
-                _reef.fish, _reef.corals, _reef.cave, _reef.bigFish, reefContent.description, _reef.staticHotspots, _reef.staticTours,
+                _reef.fish, _reef.corals, _reef.cave, _reef.bigFish, reefContent.description, reefBundle.GetReefHotspots().ToList(), reefBundle.GetReefTours().ToList(),
                 _reef.temperature, _reef.visibility, _reef.currents, _reef.pictures);
         }
     }

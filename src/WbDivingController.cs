@@ -297,6 +297,7 @@ public class WbDivingController : MonoBehaviour {
 
 	public void Update() {
 		updateDeltaTime();
+		moveController.Update();
 		
 		// The dive clock and air use only advance while neither paused nor editing the profile.
 		if ( !divingPaused && !editingProfileSettings ) {

@@ -54,7 +54,9 @@ public class DiveTests
             if (fish && fish.gameObject.GetComponentInChildren<TextMesh>().GetComponent<MeshRenderer>().enabled) names.Add(fish.getName());
         Assert.Equal(new[] { "Anthias", "Fusilier", "Grouper" }, names.ToArray());
         Assert.Equal(6, GameObject.Find("EG_MPN001/fish/swarm_anthias").GetComponentsInChildren<WbFish>().Length);
-        Assert.NotNull(GameObject.Find("Xcluster_0 (0.0, 0.0, 0.0)"));
+        GameObject cluster = GameObject.Find("Xcluster_0 (0.0, 0.0, 0.0)");  // the reef zone around the diver
+        Assert.NotNull(GameObject.Find("Xcluster_0 (0.0, 0.0, 0.0)/X_CORAL_0"));
+        Assert.Equal(3, cluster.GetComponents<FishTour>().Length);             // a fish tour for each coral (FishesEveryCoral 1)
         Assert.NotNull(NJGMap.instance.userMapTexture);
         Assert.True(GameObject.Find("Sun Rays/Ray").GetComponent<MeshRenderer>().enabled);
         Assert.False(GameObject.Find("Deep Water Plane").GetComponent<MeshRenderer>().enabled);

@@ -65,6 +65,11 @@ public class GuidanceTests
         Assert.True(Vector3.Distance(Desired(), Camera.main.transform.position) < 1f);
         Run("mouse 1160 400 move", "mouse 1160 400 down", "mouse 1160 400 up", "frames 5");
         Assert.True(Vector3.Distance(start, Desired()) < 0.01f);
+        // Zooming on and on stops short of the reef.
+        for (int i = 0; i < 30; i++) Run("wheel 1");
+        Run("frames 30");
+        Assert.False(GameObject.Find("mr001").renderer.bounds.Contains(Camera.main.transform.position));
+        Assert.True(Vector3.Distance(Desired(), center) < 80f);
         Host.Stop();
     }
 
@@ -189,6 +194,11 @@ public class GuidanceTests
         Assert.Equal("ReefGreyscale", reef.sharedMaterial.name);
         Run("click " + UI + "Toggles/ShaderToggle");
         Assert.Equal("ReefDepth", reef.sharedMaterial.name);
+        // Depth colours for the profile's maximum depth, in five steps.
+        Run("click " + UI + "Toggles/ShaderToggle");
+        int max = GameObject.Find("ProfileInfoScreen").GetComponent<ProfileInfoScreen>().GetCurrentMaxDepth();
+        var legend = Actions.Show(UI + "Toggles/ShaderToggle");
+        Assert.Equal(new[] { (int)(-max / 5f) + " m", -max + " m", "MY MAX DEPTH" }, new[] { legend[0], legend[4], legend[5] });
         Run("click " + UI + "Toggles/TimeToggle", "click " + UI + "Toggles/SeasonsToggle");
         Assert.Equal(new[] { "AFTERNOON ", "SUMMER " }, Actions.Show(UI + "Toggles").GetRange(0, 2).ToArray());
         int mask = Camera.main.cullingMask;

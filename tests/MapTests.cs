@@ -43,6 +43,11 @@ public class MapTests
         Assert.StartsWith("CORAL GARDEN", Card());
         ClickAt(blueWall);                              // close up: the click selects it
         Assert.Equal("BLUE WALL|Northern Reefs|A wall dropping into deep blue water.|1|0|0|ACTIVATE", Card());
+        Assert.Equal("EG_MPN002_preview", GameObject.Find(Bar + "/texture_reef").GetComponent<UITexture>().mainTexture.name);
+        Assert.NotNull(GameObject.Find(Bar + "/images/image1").GetComponent<UITexture>().mainTexture);   // its thumbnail
+        Assert.True(GameObject.Find(Bar + "/challenge/level3") != null && GameObject.Find(Bar + "/challenge/level1") == null);
+        Assert.True(GameObject.Find(Bar + "/features/icoBigFish").GetComponent<BoxCollider>().enabled);   // big fish, no wrecks
+        Assert.False(GameObject.Find(Bar + "/features/icoWreck").GetComponent<BoxCollider>().enabled);
         Run("click " + Bar + "/btn_next", "frames 5");   // reefs run from the top of the map down
         Assert.StartsWith("CORAL GARDEN", Card());
         Run("click " + Bar + "/btn_next", "frames 5", "click " + Bar + "/btn_next", "frames 5");

@@ -71,7 +71,7 @@ public class EventDelegate
     {
         if (mMethod != null || mTarget == null || string.IsNullOrEmpty(mMethodName)) return;
         for (Type t = mTarget.GetType(); t != null && mMethod == null; t = t.BaseType)
-            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (m.Name == mMethodName) { mMethod = m; break; }
         if (mMethod == null) return;
         ParameterInfo[] info = mMethod.GetParameters();
