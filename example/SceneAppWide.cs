@@ -18,7 +18,8 @@ public static partial class Scenes
         Add<ReefLocalization>(root);
         string P = level == 1 ? "UI Root/UIRegionMap/" : "UI Root/UIGuidanceTool/";
 
-        // The settings panel; the Settings component sits on its parent (ProfileInfoScreen.goSettings).
+        // The settings panel; the Settings component sits on its parent (ProfileInfoScreen.goSettings). It is
+        // open at load: its toggles start, and report their state, in the first second, which Settings ignores.
         GameObject panel = Object(P + "Settings/SettingsPanel");
         UIWidget panelWidget = panel.AddComponent<UIWidget>();
         string left = P + "Settings/SettingsPanel/LeftContainer/", right = P + "Settings/SettingsPanel/RightContainer/";
@@ -41,7 +42,7 @@ public static partial class Scenes
             new ReefLocalizeSprites.DictionaryFake { langId = "en", iconId = "flag_en" } });
         AwLabel(general + "lbl_language", "language");
         AwLabel(general + "lbl_measurement", "measurement");
-        Settings settings = AwPut<Settings>(Object(P + "Settings"), s =>
+        Settings settings = AwSet<Settings>(Object(P + "Settings"), s =>
         {
             s.popUpListLanguages = languages;
             s.languageRegionLabel = AwLabel(left + "lbl_languageRegion", null);
@@ -65,18 +66,18 @@ public static partial class Scenes
         HamburgerManager menu = menuObject.AddComponent<HamburgerManager>();
         menu.widgetsToToggle = new List<UIWidget> { panelWidget };
         menu.settings = panelWidget;
-        ButtonOnOff exit = AwPut<ButtonOnOff>(Object(P + "MainMenu/ButtonExitProgramm"), b => { });
+        ButtonOnOff exit = Object(P + "MainMenu/ButtonExitProgramm").AddComponent<ButtonOnOff>();
         AwButton(P + "MainMenu/ButtonExitProgramm", "quit", exit, "OnButtonCancel");
         AwButton(P + "MainMenu/btn_settings", "settings", menu, "ShowWidget", panelWidget)
             .onClick.Add(new EventDelegate(settings, "OnOpenSettings"));
 
         // The back button (Escape and its click) with its tooltip, and the shared tooltip.
         GameObject backObject = Object(P + "btn_back");
-        BackButton back = AwPut<BackButton>(backObject, b => { b.hamburgerManager = menu; b.settingsGO = panel; });
+        BackButton back = AwSet<BackButton>(backObject, b => { b.hamburgerManager = menu; b.settingsGO = panel; });
         menu.backButton = back;
         AwButton(P + "btn_back", null, back, "BackClicked");
-        AwPut<TooltipTrigger>(backObject, t => t.key = "tooltipBack");
-        AwPut<TooltipTrigger>(Object(P + "MainMenu/btn_settings"), t => t.key = "tooltipSettings");
+        AwSet<TooltipTrigger>(backObject, t => t.key = "tooltipBack");
+        AwSet<TooltipTrigger>(Object(P + "MainMenu/btn_settings"), t => t.key = "tooltipSettings");
         GameObject tooltipObject = Object(P + "Tooltip");
         UIWidget tooltipWidget = tooltipObject.AddComponent<UIWidget>();
         tooltipWidget.alpha = 0f;
@@ -174,6 +175,14 @@ public static partial class Scenes
     {
         foreach (System.Reflection.FieldInfo field in typeof(AudioFiles).GetFields())
             if (field.FieldType == typeof(AudioClip)) field.SetValue(files, new AudioClip { name = field.Name });
+    }
+
+    /// <summary>Adds a component with the references the scene author wired; the others stay empty.</summary>
+    static T AwSet<T>(GameObject go, Action<T> set) where T : Component
+    {
+        T component = go.AddComponent<T>();
+        set(component);
+        return component;
     }
 
     /// <summary>Adds a component, sets the references the scene author wired, then fills the rest as Add does.</summary>

@@ -73,7 +73,7 @@ public static partial class Scenes
         EditorCall(dlg + "Specs/Duration/btnIncrease", duration, "OnClickIncreaseDurationButton");
         EditorCall(dlg + "Specs/Duration/btnDecrease", duration, "OnClickDecreaseDurationButton");
         AppConfig appConfig = AppConfig.instance;
-        EditorButton("DlgTourEdit/btnSave", overview, "SaveTour", null, null, tourDialog, "tourName", appConfig, "reefId",
+        EditorButton("DlgTourEdit/btnSave", overview, "SaveTour", null, null, null, null, tourDialog, "tourName", appConfig, "reefId",
             tourDialog, "tourText", tourDialog, "tourChallenge", tourDialog, "tourDivetime", null, null);
 
         // The hotspot dialog: its title is also the hotspot's name.
@@ -82,7 +82,7 @@ public static partial class Scenes
         EditorInput(dlg + "Title");
         EditorInput(dlg + "Description");
         hotspotDialog.goPhotoNr = EditorLabel(dlg + "lblPhotoNr", "");
-        EditorButton("DlgHotspotEdit/btnSave", overview, "SaveHotspot", null, null, hotspotDialog, "tourName", appConfig, "reefId",
+        EditorButton("DlgHotspotEdit/btnSave", overview, "SaveHotspot", null, null, null, null, hotspotDialog, "tourName", appConfig, "reefId",
             hotspotDialog, "tourText", hotspotDialog, "tourName");
     }
 
@@ -92,6 +92,7 @@ public static partial class Scenes
         UIButton button = EditorComponent<UIButton>(EditorUI + path);
         EventDelegate call = new EventDelegate(target, method);
         bool pairs = args.Length == 2 * call.parameters.Length;
+        if (!pairs && args.Length != call.parameters.Length) throw new System.ArgumentException(method + ": one value or one (object, field) pair per parameter");
         for (int i = 0; i < call.parameters.Length && i < args.Length; i++)
         {
             if (!pairs) call.parameters[i].value = args[i];

@@ -28,6 +28,7 @@ public class DiveTests
         Transform diver = GameObject.Find("DivingController").transform;
         Vector3 start = diver.position;
         Actions.Run("key W");
+        Assert.Equal("ico_arrowUp_active", GameObject.Find("UI Root/Dive HUD/NavigationIcons/arrowUp").GetComponent<UISprite>().spriteName);
         Actions.Run("frames 40");
         Assert.Equal(2, CameraController.speedMulti);
         Assert.True(Vector3.Dot(diver.position - start, diver.forward) > 1f);   // at the tour start the diver looks down
@@ -37,6 +38,7 @@ public class DiveTests
         Assert.StartsWith("speed 1.", Actions.Show("UI Root/Dive HUD/SpeedWarning")[0]);  // above 0.7 m/s
         foreach (string line in new[] { "mouse 400 300 down", "mouse 400 300 up", "mouse 400 400 move" }) Actions.Run(line);
         Assert.True(diver.forward.z > 0.2f);   // a click on the view turns mouse look on; the mouse pitches the view up
+        Assert.Equal("ico_mouse_active", GameObject.Find("UI Root/Dive HUD/NavigationIcons/mouse").GetComponent<UISprite>().spriteName);
         Assert.Equal("", Actions.Show("UI Root/Dive HUD/DivingTimer")[0]);
         Actions.Run("click UI Root/Dive HUD/btn_speedMode");
         Assert.Equal("00:00:00", Actions.Show("UI Root/Dive HUD/DivingTimer")[0]);

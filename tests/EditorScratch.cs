@@ -27,6 +27,8 @@ public class EditorScratch
         foreach (var w in new[] { new Vector3(-100, -18, 0), new Vector3(0, -18, 0), new Vector3(100, -18, 20), GameObject.Find("MARKER_HOTSPOT_1").transform.position, GameObject.Find("MARKER_SHIP_ZD_1").transform.position })
             Console.WriteLine("screen of " + w + ": " + Camera.main.WorldToScreenPoint(w) + " cam " + Camera.main.transform.position + " wb " + (WbDivingController.mCamera == Camera.main));
         foreach (string line in System.IO.File.ReadAllLines("/tmp/ed/script.txt")) { Console.WriteLine("> " + line); try { Actions.Run(line); } catch (Exception e) { Console.WriteLine("action failed: " + e); } }
+        Console.WriteLine("markers " + GuidingTour.GetMarkers().Count + " state " + Overview.GetTourState() + " marker " + GuidingTour.mInst.TourMarker.transform.position+ " user " + Application.persistentDataPath);
+        foreach (var f in System.IO.Directory.GetFiles(Application.persistentDataPath, "*.xml", System.IO.SearchOption.AllDirectories)) { Console.WriteLine(f); if (f.Contains("Reefs")) Console.WriteLine(System.IO.File.ReadAllText(f)); }
         using (var w = new System.IO.StreamWriter("/tmp/ed/tree.txt"))
             foreach (GameObject go in ((System.Collections.Generic.List<GameObject>)typeof(EngineLoop).GetField("objects", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).ToArray().Where(g => g.transform.parent == null)) Dump(go.transform, 0, w);
         Host.Stop();

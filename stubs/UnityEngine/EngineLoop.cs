@@ -155,6 +155,7 @@ namespace UnityEngine
                 foreach (GameObject go in objects.ToArray())
                     if (go && go.transform.parent == null && !go.keepOnLoad && !go.prefab) DestroyNow(go);
             Application.SetLevel(index, scenes[index].name);
+            Console.WriteLine("Level " + index + " \"" + scenes[index].name + "\"" + (additive ? " (additive)" : "") + " loaded");
             try { scenes[index].build?.Invoke(); }
             catch (Exception e) { Debug.LogException(e); }
             if (!first) SendToAll("OnLevelWasLoaded", index);
