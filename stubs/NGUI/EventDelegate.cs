@@ -131,21 +131,4 @@ public class EventDelegate
         if (list != null && del != null && !list.Contains(del)) list.Add(del);
         return del;
     }
-
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        return Add(list, new EventDelegate(callback));
-    }
-
-    public static void Set(List<EventDelegate> list, EventDelegate del)
-    {
-        if (list == null) return;
-        list.Clear();
-        if (del != null) list.Add(del);
-    }
-
-    public static bool Remove(List<EventDelegate> list, EventDelegate del)
-    {
-        return list != null && list.Remove(del);
-    }
 }

@@ -28,21 +28,6 @@ public static class NGUITools
     }
 
     /// <summary>A new object under parent (a copy of prefab when given) with the parent's layer.</summary>
-    public static GameObject AddChild(GameObject parent, GameObject prefab = null)
-    {
-        GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject();
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
-        return go;
-    }
-
     public static T FindInParents<T>(GameObject go) where T : Component
     {
         if (go == null) return null;

@@ -16,12 +16,6 @@ public class UIButtonColor : MonoBehaviour
     protected bool mInitDone;
     protected State mState = State.Normal;
 
-    public Color defaultColor
-    {
-        get { if (!mInitDone) OnInit(); return mDefaultColor; }
-        set { if (!mInitDone) OnInit(); mDefaultColor = value; }
-    }
-
     public virtual bool isEnabled
     {
         get { return enabled; }
