@@ -1,9 +1,4 @@
-using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -25,22 +20,9 @@ public class AccountTests
     static string Text(string path) { return Get<UILabel>(path).text; }
 
     /// <summary>The test's own answer of the account server: a User XML for every request, handed to the app's login code.</summary>
-    static HttpListener LogInAsUser()
+    static TestServer LogInAsUser()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        HttpListener server = new HttpListener();
-        server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-        server.Start();
-        Task.Run(() =>
-        {
-            byte[] answer = Encoding.UTF8.GetBytes(UserXml);
-            try { while (true) { HttpListenerContext c = server.GetContext(); c.Response.OutputStream.Write(answer, 0, answer.Length); c.Response.Close(); } }
-            catch (Exception) { }
-        });
-        Config.licenseApiURL = "127.0.0.1:" + port;
+        TestServer server = new TestServer(Config, request => UserXml);
         LoginScreen login = Get<LoginScreen>(R + "LoginScreen");
         Config.HttpLoginRequest("diver@example.org", "00", login.OnAutoLoginSuccess, login.OnAutoLoginError);
         EngineLoop.Frames(5);
@@ -166,7 +148,7 @@ public class AccountTests
     public void ProfileShowsTheCertificationAndItsButtonsChangeTankAndAmv()
     {
         Host.Start(null);
-        using (HttpListener server = LogInAsUser())
+        using (LogInAsUser())
         {
             Run("click " + R + "Header/ProfileContainer_LoggedIn");
             ProfileInfoScreen profile = Get<ProfileInfoScreen>(R + "ProfileInfoScreen");
@@ -199,7 +181,7 @@ public class AccountTests
         Assert.False(profile.goPopUpQuestion.activeSelf);
         profile.OnEditClick();   // a guest is sent to registration
         Assert.True(Active(Reg.TrimEnd('/')));
-        using (HttpListener server = LogInAsUser())
+        using (LogInAsUser())
         {
             profile.OnRemoveDeviceClick();
             Assert.Equal(ProfileInfoScreen.dialogRemoveDevice, profile.popUpQuestionText.text);
@@ -218,7 +200,7 @@ public class AccountTests
         Host.Start(null);
         Register.saveVoucher("diver@example.org", "REEF-1");
         Register.saveVoucher("other@example.org", "REEF-2");
-        using (HttpListener server = LogInAsUser())
+        using (LogInAsUser())
         {
             Assert.Equal("", Register.getVoucher("diver@example.org"));
             Assert.Equal("REEF-2", Register.getVoucher("other@example.org"));

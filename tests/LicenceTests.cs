@@ -1,9 +1,4 @@
-using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -48,37 +43,13 @@ public class LicenceTests
     /// </summary>
     static void LogInAsUser()
     {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        using (HttpListener server = new HttpListener())
+        using (new TestServer(Config, request => request.Contains("method=login") ? UserXml
+            : "<Errors><Error><Code>100</Code><Message>refused</Message></Error></Errors>"))
         {
-            server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            server.Start();
-            Task.Run(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        HttpListenerContext c = server.GetContext();
-                        string body = new StreamReader(c.Request.InputStream).ReadToEnd();
-                        byte[] answer = Encoding.UTF8.GetBytes(body.Contains("method=login") ? UserXml
-                            : "<Errors><Error><Code>100</Code><Message>refused</Message></Error></Errors>");
-                        c.Response.OutputStream.Write(answer, 0, answer.Length);
-                        c.Response.Close();
-                    }
-                }
-                catch (Exception) { }
-            });
-            string licenceServer = Config.licenseApiURL;
-            Config.licenseApiURL = "127.0.0.1:" + port;
             LoginScreen login = UnityEngine.Object.FindObjectOfType<LoginScreen>();
             Config.HttpLoginRequest("diver@example.org", "00", login.OnAutoLoginSuccess, login.OnAutoLoginError);
             for (int i = 0; i < 100 && Config.userRole != AppConfig.LoginStatus.USER; i++) EngineLoop.Frame();
             EngineLoop.Frames(10);
-            Config.licenseApiURL = licenceServer;
         }
         Assert.Equal(AppConfig.LoginStatus.USER, Config.userRole);
     }

@@ -1,8 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -78,7 +75,7 @@ public class ShopTests
     {
         Host.Start(null);
         AppConfig config = LogIn();
-        using (new Answering(config, request => "<Prices><Price>499</Price><Price>1299</Price><Price>2499</Price>"
+        using (new TestServer(config, request => "<Prices><Price>499</Price><Price>1299</Price><Price>2499</Price>"
                    + "<Price>4499</Price><Price>8999</Price><Price>12999</Price></Prices>"))
         {
             Act("click " + R + "Header/btn_shop");
@@ -100,7 +97,7 @@ public class ShopTests
                            "This voucher has expired. ", "The voucher could not be redeemed. " };
         int[] codes = { 775, 776, 777, 100 };
         for (int i = 0; i < codes.Length; i++)
-            using (new Answering(config, request => string.Format(Refusal, codes[i])))
+            using (new TestServer(config, request => string.Format(Refusal, codes[i])))
             {
                 Act("click " + R + "VoucherPanel/btn_redeem");
                 Until(() => HintText() == texts[i]);
@@ -121,7 +118,7 @@ public class ShopTests
         StringWriter output = Capture();
         try
         {
-            using (new Answering(config, request => request.Contains("transactionStatus") ? "Complete" : string.Format(Refusal, 100)))
+            using (new TestServer(config, request => request.Contains("transactionStatus") ? "Complete" : string.Format(Refusal, 100)))
             {
                 Act("click " + R + "Header/btn_shop", "click " + Screen + "packs_container/pack3_container/btn_buy");
                 EngineLoop.Focus(false);
@@ -142,7 +139,7 @@ public class ShopTests
     {
         AppConfig config = GameObject.Find("App Config").GetComponent<AppConfig>();
         LoginScreen login = GameObject.Find(R + "LoginScreen").GetComponent<LoginScreen>();
-        using (new Answering(config, request => request.Contains("method=login") ? UserXml : string.Format(Refusal, 100)))
+        using (new TestServer(config, request => request.Contains("method=login") ? UserXml : string.Format(Refusal, 100)))
         {
             config.HttpLoginRequest("diver@example.org", "already-encrypted", login.OnLoginSuccess, login.OnLoginError);
             Until(() => config.userRole == AppConfig.LoginStatus.USER);
@@ -191,49 +188,5 @@ public class ShopTests
     static void Release(StringWriter output)
     {
         Console.SetOut(original);
-    }
-
-    /// <summary>A server of the test's own on 127.0.0.1 that AppConfig talks to while it lives.</summary>
-    sealed class Answering : IDisposable
-    {
-        readonly HttpListener listener = new HttpListener();
-        readonly AppConfig config;
-        readonly string before;
-
-        public Answering(AppConfig config, Func<string, string> answer)
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
-            Serve(answer);
-            this.config = config;
-            before = config.licenseApiURL;
-            config.licenseApiURL = "127.0.0.1:" + port;
-        }
-
-        async void Serve(Func<string, string> answer)
-        {
-            try
-            {
-                while (true)
-                {
-                    HttpListenerContext context = await listener.GetContextAsync();
-                    string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                    byte[] bytes = Encoding.UTF8.GetBytes(answer(context.Request.Url.PathAndQuery + " " + body));
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
-                }
-            }
-            catch (Exception) { }
-        }
-
-        public void Dispose()
-        {
-            config.licenseApiURL = before;
-            listener.Close();
-        }
     }
 }
