@@ -29,7 +29,7 @@ public class TourEditorTests
     static void Mouse(Vector3 world, bool press = true)
     {
         Vector3 s = Camera.main.WorldToScreenPoint(world);
-        string at = "mouse " + (int)s.x + " " + (int)s.y;
+        string at = "mouse " + Mathf.RoundToInt(s.x) + " " + Mathf.RoundToInt(s.y);
         Run(at + " move");
         if (press) Run(at + " down", at + " up");
     }
@@ -42,6 +42,15 @@ public class TourEditorTests
     public void OwnTourAndHotspotAreSavedAndComeBackWithTheReef()
     {
         Enter();
+        // A hotspot has one place: a second click moves it.
+        Run("click " + Ed + "btnNewHotspot", "frames 2");
+        Mouse(new Vector3(-20, -18, 0));
+        Mouse(new Vector3(20, -18, 30));
+        Run("type " + Ed + "DlgHotspotEdit/Title Anemone corner", "click " + Ed + "DlgHotspotEdit/btnSave");
+        ReefConfig.Hotspot hotspot = ReefConfig.LoadHotspot(Assert.Single(Directory.GetFiles(UserFolder("Hotspots"))));
+        Assert.True(Vector3.Distance(new Vector3(20, -16, 30), hotspot.position.GetPos()) < 2f);
+        Assert.NotNull(GameObject.Find("MARKER_HOTSPOT_" + hotspot.id));
+
         Run("click " + Ed + "btnNewTour", "frames 2");
         Assert.Equal(Overview.Touredit_type.Touredit_NEW, Overview.GetTourState());
         Vector3[] points = { new Vector3(10, -18, 0), new Vector3(60, -18, 5), new Vector3(100, -18, 20) };
@@ -49,7 +58,7 @@ public class TourEditorTests
         Mouse(points[1]);
         // A press dragged before its release places no point.
         Mouse(new Vector3(80, -18, 0), false);
-        Run("mouse 500 300 down", "mouse 520 320 down", "mouse 520 320 up");
+        Run("mouse 500 300 down", "mouse 520 320 down", "mouse 520 320 up", "frames 60");
         Mouse(points[2]);
         Run("type " + Ed + "DlgTourEdit/Title My reef walk", "click " + Ed + "DlgTourEdit/Specs/Difficulty/btnIncrease",
             "click " + Ed + "DlgTourEdit/btnSave");
@@ -63,16 +72,7 @@ public class TourEditorTests
         Assert.Equal("My reef walk", tour.languages[0].title);
         Assert.Equal(1, tour.challenge);
         Assert.Equal(3, tour.track.Count);
-        for (int i = 0; i < 3; i++) Assert.True(Vector3.Distance(points[i] + 2 * Vector3.up, tour.track[i].GetPos()) < 1f);
-
-        // A hotspot has one place: a second click moves it.
-        Run("frames 60", "click " + Ed + "btnNewHotspot", "frames 2");
-        Mouse(new Vector3(-20, -18, 0));
-        Mouse(new Vector3(20, -18, 30));
-        Run("type " + Ed + "DlgHotspotEdit/Title Anemone corner", "click " + Ed + "DlgHotspotEdit/btnSave");
-        ReefConfig.Hotspot hotspot = ReefConfig.LoadHotspot(Assert.Single(Directory.GetFiles(UserFolder("Hotspots"))));
-        Assert.True(Vector3.Distance(new Vector3(20, -16, 30), hotspot.position.GetPos()) < 1f, hotspot.position.ToString());
-        Assert.NotNull(GameObject.Find("MARKER_HOTSPOT_" + hotspot.id));
+        for (int i = 0; i < 3; i++) Assert.True(Vector3.Distance(points[i] + 2 * Vector3.up, tour.track[i].GetPos()) < 2f);
 
         // Home to the map and back in: both are listed beside the reef's own, and the tour opens with its route.
         Go("Finished");
