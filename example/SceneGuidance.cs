@@ -90,6 +90,7 @@ public static partial class Scenes
         tooltip.thumbnail = GuidanceComponent<UITexture>(GuidanceUI + "TourTooltip/Thumbnail");
         for (int i = 1; i <= 3; i++)
             tooltip.IconsChallenge.Add(GuidanceComponent<UISprite>(GuidanceUI + "TourTooltip/Challenge/ico" + i));
+        tourTooltip.SetActive(false);
         transformMarker.mTourToolTip = tourTooltip;
 
         BuildGuidanceToggles(bottomBar);

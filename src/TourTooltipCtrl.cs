@@ -27,7 +27,7 @@ public class TourTooltipCtrl : MonoBehaviour
 	public List<UISprite> IconsChallenge = new List<UISprite>(); 
 	
 	// Use this for initialization
-	void Start () 
+	void Awake () 
 	{
 		appConfigObject = GameObject.Find("App Config");
 	}
@@ -70,13 +70,13 @@ public class TourTooltipCtrl : MonoBehaviour
 		{
 			this.challenge = value;
 			
-			// Clamped to 1..Count, but only the sprite whose index equals the clamped value is
-			// shown. A value equal to Count therefore shows none.
+			// Clamped to 1..Count; only the sprite of the clamped value (index value-1) is
+			// shown.
 			if(this.challenge < 1)				this.challenge					= 1;
 			else if(this.challenge >IconsChallenge.Count)	this.challenge					= IconsChallenge.Count;
 						
 			// toggle visible flag of all sprites
-			for(int i = 0; i < IconsChallenge.Count; i++) IconsChallenge[i].gameObject.SetActive(i==this.challenge);
+			for(int i = 0; i < IconsChallenge.Count; i++) IconsChallenge[i].gameObject.SetActive(i==this.challenge-1);
 		}
 	}
 	

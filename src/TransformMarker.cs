@@ -880,8 +880,8 @@ public class TransformMarker : MonoBehaviour
                           {
                             ReefConfig.Tour tour = GuidingTour.GetCurrentTour();
                             TourTooltipCtrl tt = mTourToolTip.GetComponent< TourTooltipCtrl >();
-                            tt.SetTourGO( mCurrentObject.go, tour );
                             mTourToolTip.SetActive( true );
+                            tt.SetTourGO( mCurrentObject.go, tour );
                             
                             // The tour tooltip closes itself after 3 seconds.
                             Invoke("CloseToolTipTour", 3.0f);

@@ -92,6 +92,22 @@ public class GuidanceTests
     }
 
     [Fact]
+    public void HoveringATourMarkerShowsItsTooltipForThreeSeconds()
+    {
+        Enter();
+        Run("click " + Bar + "Tabs/btnTours", "click " + Bar + "TourTab/Scroll View/tourItemsContainer/t002", "frames 60");
+        Vector3 p = Camera.main.WorldToScreenPoint(GuidingTour.GetMarkers()[0].transform.position);
+        Run("mouse " + (int)p.x + " " + (int)p.y + " move", "frames 1");
+        Assert.Equal(new[] { "AFTERNOON SLOPE DIVE", "50" }, Actions.Show(UI + "TourTooltip").ToArray());
+        // Challenge 3 lights the third of the three icons.
+        var icons = GameObject.Find(UI + "TourTooltip").GetComponent<TourTooltipCtrl>().IconsChallenge;
+        Assert.Equal(new[] { false, false, true }, icons.ConvertAll(i => i.gameObject.activeSelf).ToArray());
+        Run("mouse 100 100 move", "frames 100");
+        Assert.Null(GameObject.Find(UI + "TourTooltip"));
+        Host.Stop();
+    }
+
+    [Fact]
     public void TourAirRunsOutOnALongRouteWithASmallTank()
     {
         Enter();
