@@ -120,7 +120,7 @@ public static partial class Scenes
             Label(guestContainer, "Label", "").gameObject.AddComponent<ReefLocalize>().localizationKey = "register";
 
             // ---- components with their inspector references
-            LoginScreen login = With<LoginScreen>(loginRoot, c =>
+            LoginScreen login = Add<LoginScreen>(loginRoot, c =>
             {
                 c.goLoginNotice = loginNotice; c.goLoginScreen = container; c.goScreenBackground = background;
                 c.goProfileInfoScreenContainer = profileRoot.transform.GetChild(0).gameObject;
@@ -134,7 +134,7 @@ public static partial class Scenes
             });
             container.AddComponent<LoginScreenContainer>();
 
-            Register register = With<Register>(registerRoot, c =>
+            Register register = Add<Register>(registerRoot, c =>
             {
                 c.goRegisterScreen = containerRegister; c.goLoginScreen = container; c.goScreenBackground = background;
                 c.goPopUpNoConnection = noConnection; c.goPopUpHint = hint; c.goPopUpRegisterFailure = regFailure;
@@ -149,7 +149,7 @@ public static partial class Scenes
             containerRegister.AddComponent<RegistrationScreenContainer>();
 
             UILabel lblEditName = Label(edit, "lbl_editUsername", "");
-            ProfileInfoScreen profile = With<ProfileInfoScreen>(profileRoot, c =>
+            ProfileInfoScreen profile = Add<ProfileInfoScreen>(profileRoot, c =>
             {
                 c.goProfileImage = profileImage; c.goBtnSaveImage = saveImage; c.goAvatarContainer = avatars;
                 c.goNormalContainer = normal; c.goEditContainer = edit; c.goLoginRegisterBackground = background;
@@ -167,7 +167,7 @@ public static partial class Scenes
                 c.goRemoveDevice = removeDevice; c.goRemoveDeviceGuest = removeDeviceGuest;
             });
 
-            Header header = With<Header>(headerRoot, c =>
+            Header header = Add<Header>(headerRoot, c =>
             {
                 c.containerProfile = userContainer; c.m_profileContainer_guest = guestContainer; c.containerAmvTank = amvTank;
                 c.btn_mm_N = Scenes.Object(R + "Header/btn_mm/btn_mm_N"); c.btn_mm_H = Hidden(R + "Header/btn_mm/btn_mm_H");
@@ -232,7 +232,7 @@ public static partial class Scenes
 
             foreach (GameObject popup in new[] { hint, alert, question, releaseNote, guestAccess })
             {
-                PopUpManager manager = With<PopUpManager>(popup, c =>
+                PopUpManager manager = Add<PopUpManager>(popup, c =>
                 {
                     c.goPopUpHint = hint; c.goPopUpAlert = alert; c.goPopUpQuestion = question;
                     c.popUpHintText = hintText; c.popUpAlertText = alertText; c.popUpQuestionText = questionText;
@@ -347,14 +347,6 @@ public static partial class Scenes
             label = Label(go, "Label", "").gameObject;
             label.AddComponent<SetObjectsColour>();
             return go;
-        }
-
-        static T With<T>(GameObject go, Action<T> set) where T : Component
-        {
-            T component = go.AddComponent<T>();
-            set(component);
-            Wire(component, 0);
-            return component;
         }
 
         static void OnClick(GameObject go, MonoBehaviour target, string method, params object[] args)

@@ -31,13 +31,13 @@ public static partial class Scenes
             AwLabel(right + view[0] + "/lbl_title", view[1]);
             UIWidget widget = target.AddComponent<UIWidget>();
             UILabel label = AwLabel(left + "btn_" + view[1] + "/Label", view[1]);
-            AwPut<SettingsViewSwitcher>(Object(left + "btn_" + view[1]), s => { s.targetWidget = widget; s.labels = new List<UILabel> { label }; });
+            Add<SettingsViewSwitcher>(Object(left + "btn_" + view[1]), s => { s.targetWidget = widget; s.labels = new List<UILabel> { label }; });
             if (view[0] != "GeneralView") target.SetActive(false);
         }
         UIPopupList languages = Object(general + "popup_language").AddComponent<UIPopupList>();
         languages.gameObject.AddComponent<UILabel>();
         Object(general + "popup_language/flag").AddComponent<UISprite>().spriteName = "flag_de";
-        AwPut<ReefLocalizeSprites>(Object(general + "popup_language/flag"), s => s.langSpriteIds = new[] {
+        Add<ReefLocalizeSprites>(Object(general + "popup_language/flag"), s => s.langSpriteIds = new[] {
             new ReefLocalizeSprites.DictionaryFake { langId = "de", iconId = "flag_de" },
             new ReefLocalizeSprites.DictionaryFake { langId = "en", iconId = "flag_en" } });
         AwLabel(general + "lbl_language", "language");
@@ -81,7 +81,7 @@ public static partial class Scenes
         GameObject tooltipObject = Object(P + "Tooltip");
         UIWidget tooltipWidget = tooltipObject.AddComponent<UIWidget>();
         tooltipWidget.alpha = 0f;
-        AwPut<Tooltips>(tooltipObject, t =>
+        Add<Tooltips>(tooltipObject, t =>
         {
             t.tooltip = tooltipWidget;
             t.background = Object(P + "Tooltip/Background").AddComponent<UISprite>();
@@ -91,12 +91,12 @@ public static partial class Scenes
         // The loading screen: a full-screen picture with the tip, its icon and a darkening layer.
         string screen = P + "LoadingScreen";
         UITexture picture = Object(screen + "/Container/Texture").AddComponent<UITexture>();
-        AwPut<SetRandomFullscreenImage>(Object(screen), s => s.screenTexture = picture);
+        Add<SetRandomFullscreenImage>(Object(screen), s => s.screenTexture = picture);
         AwLabel(screen + "/Container/Texture/lblText", null);
         foreach (string part in new[] { "quickTipsIcon", "textureDarken" })
         {
             Object(screen + "/Container/Texture/" + part).AddComponent<UISprite>();
-            AwPut<ControlLoadingTipObject>(Object(screen + "/Container/Texture/" + part), c => { });
+            Add<ControlLoadingTipObject>(Object(screen + "/Container/Texture/" + part), c => { });
         }
         picture.gameObject.SetActive(false);
 
@@ -109,7 +109,7 @@ public static partial class Scenes
             image.AddComponent<UISprite>();
             UIPopupList organisations = Object(P + "ProfileInfoScreen/ProfileInfoScreenContainer/PopupOrganisation").AddComponent<UIPopupList>();
             UIPopupList trainings = Object(P + "ProfileInfoScreen/ProfileInfoScreenContainer/PopupTraining").AddComponent<UIPopupList>();
-            ProfileInfoScreen profile = AwPut<ProfileInfoScreen>(Object(P + "ProfileInfoScreen"), p =>
+            ProfileInfoScreen profile = Add<ProfileInfoScreen>(Object(P + "ProfileInfoScreen"), p =>
             {
                 p.goSettings = panel; p.goProfileImage = image; p.plOrganisation = organisations; p.plTraining = trainings;
             });
@@ -117,7 +117,7 @@ public static partial class Scenes
             trainings.onChange.Add(new EventDelegate(profile, "OnTrainingValueChange"));
             foreach (string child in new[] { "btn_mm", "ProfileContainer_Guest", "ProfileContainer_LoggedIn", "AmvTankContainer" })
                 Object(P + "Header/" + child);
-            AwPut<Header>(Object(P + "Header"), h =>
+            Add<Header>(Object(P + "Header"), h =>
             {
                 h.goSettings = panel; h.backButton = backObject; h.mainMenu = menuObject;
                 h.containerAmvTank = Object(P + "Header/AmvTankContainer");
@@ -185,15 +185,6 @@ public static partial class Scenes
         return component;
     }
 
-    /// <summary>Adds a component, sets the references the scene author wired, then fills the rest as Add does.</summary>
-    static T AwPut<T>(GameObject go, Action<T> set) where T : Component
-    {
-        T component = go.AddComponent<T>();
-        set(component);
-        Wire(component, 0);
-        return component;
-    }
-
     /// <summary>An object of this scene (not yet active) by name.</summary>
     static GameObject AwBuilt(string name)
     {
@@ -208,7 +199,7 @@ public static partial class Scenes
     {
         GameObject go = Object(path);
         UILabel label = go.AddComponent<UILabel>();
-        if (key != null) AwPut<ReefLocalize>(go, r => r.localizationKey = key);
+        if (key != null) Add<ReefLocalize>(go, r => r.localizationKey = key);
         return label;
     }
 
@@ -220,7 +211,7 @@ public static partial class Scenes
         if (key != null) AwLabel(path + "/Label", key);
         UIButton button = go.GetComponent<UIButton>() ?? go.AddComponent<UIButton>();
         button.onClick.Add(AwCall(target, method, args));
-        if (go.GetComponent<ReefPlaySound>() == null) AwPut<ReefPlaySound>(go, s => s.soundName = "click");
+        if (go.GetComponent<ReefPlaySound>() == null) Add<ReefPlaySound>(go, s => s.soundName = "click");
         return button;
     }
 
@@ -236,7 +227,7 @@ public static partial class Scenes
         EventDelegate call = AwCall(target, method);
         if (call.parameters.Length == 1) { call.parameters[0].obj = label; call.parameters[0].field = "text"; }
         toggle.onChange.Add(call);
-        AwPut<ReefPlaySound>(go, s => s.soundName = "click");
+        Add<ReefPlaySound>(go, s => s.soundName = "click");
         return toggle;
     }
 

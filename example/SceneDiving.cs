@@ -10,15 +10,15 @@ public static partial class Scenes
     static partial void BuildDiving()
     {
         Camera uiCamera = Object("UI Root/UI Camera").GetComponent<Camera>();
-        InputController input = DiveAdd<InputController>(Object("Diving Tool"), c => c.NGUI_Camera = uiCamera);
+        InputController input = Add<InputController>(Object("Diving Tool"), c => c.NGUI_Camera = uiCamera);
 
         // The reef scene's controllers: the bundle loader, the dive-mode Overview and the tour marker.
         GameObject reef = Object("Reef Scene");
         reef.AddComponent<GuidanceToolController>();
-        DiveAdd<Diving>(reef, c => c.appController = GameObject.Find("App Controller").GetComponent<AppController>());
+        Add<Diving>(reef, c => c.appController = GameObject.Find("App Controller").GetComponent<AppController>());
         GameObject tourMarker = Object("Reef Scene/TourMarker");
         Add<MeshRenderer>(tourMarker);
-        DiveAdd<GuidingTour>(reef, c => c.TourMarker = tourMarker);
+        Add<GuidingTour>(reef, c => c.TourMarker = tourMarker);
         GameObject marker = Object("TransformMarker");
         Add<InputDeviceState>(marker);
         Transform[] icons = new Transform[3];
@@ -28,7 +28,7 @@ public static partial class Scenes
             icons[i] = Object("TransformMarker/" + iconNames[i]).transform;
             Add<MeshRenderer>(icons[i].gameObject);
         }
-        DiveAdd<TransformMarker>(marker, c =>
+        Add<TransformMarker>(marker, c =>
         {
             c.IconChooser = icons[0]; c.IconPlaneXZ = icons[1]; c.IconPlaneY = icons[2];
             c.SceneCollider = Object("TransformMarker/SceneCollider").transform;
@@ -41,13 +41,13 @@ public static partial class Scenes
         Add<Camera>(diver);
         CharacterController character = Add<CharacterController>(diver);
         WbImageProcessing image = Add<WbImageProcessing>(diver);
-        CameraController camera = DiveAdd<CameraController>(diver, c => c.m_cController = character);
+        CameraController camera = Add<CameraController>(diver, c => c.m_cController = character);
         GameObject upperWater = DivePlane("Water/Surface", 0f);
         Add<WaterMobile>(upperWater);
         GameObject lowerWater = DivePlane("Water/Underside", -0.05f);
         GameObject sky = Object("Sky");
         Add<TOD_Sky>(sky);
-        DiveAdd<WbDivingController>(diver, c =>
+        Add<WbDivingController>(diver, c =>
         {
             c.controller = character;
             c.imageProcessing = image;
@@ -65,7 +65,7 @@ public static partial class Scenes
         GameObject underwaterLight = Object("Underwater Light");
         underwaterLight.layer = LayerMask.NameToLayer(Overview.STR_LAYER_BENEATH_SEA_LEVEL_LAYER);
         Add<Light>(underwaterLight);
-        DiveAdd<WbCaustics>(underwaterLight, c => { c.nullTexture = blank; c.causticTextures = new Texture[] { new Texture2D(2, 2), new Texture2D(2, 2) }; });
+        Add<WbCaustics>(underwaterLight, c => { c.nullTexture = blank; c.causticTextures = new Texture[] { new Texture2D(2, 2), new Texture2D(2, 2) }; });
 
         GameObject deepPlane = DivePlane("Deep Water Plane", -30f);
         deepPlane.layer = LayerMask.NameToLayer(Overview.STR_LAYER_DEEP_WATER_PLANE_LAYER);
@@ -73,7 +73,7 @@ public static partial class Scenes
         GameObject ray = Object("Sun Rays/Ray");
         Add<MeshRenderer>(ray);
         WbSunrayRotater rotater = Add<WbSunrayRotater>(ray);
-        DiveAdd<WbSunLookAtPlayer>(Object("Sun Rays"), c =>
+        Add<WbSunLookAtPlayer>(Object("Sun Rays"), c =>
         {
             c.divingController = diver.transform;
             c.rayObject = ray.transform;
@@ -81,7 +81,7 @@ public static partial class Scenes
         });
         GameObject particles = Object("Particles");
         ParticleRenderer particleRenderer = Add<ParticleRenderer>(particles);
-        DiveAdd<WbParticles>(particles, c => { c.target = diver.transform; c.activationDepth = -1f; c.particlEmitterRenderer = particleRenderer; });
+        Add<WbParticles>(particles, c => { c.target = diver.transform; c.activationDepth = -1f; c.particlEmitterRenderer = particleRenderer; });
         GameObject minimap = Object("Minimap");
         Add<NJGMap>(minimap);
         Add<MinimapController>(minimap);
@@ -89,7 +89,7 @@ public static partial class Scenes
         // The template every fish name is cloned from.
         GameObject fishName = Object("Fish Name Template/fishName");
         Add<TextMesh>(fishName);
-        DiveAdd<WbFishNameTextMesh>(Object("Fish Name Template"), c => c.fishNameObject = fishName);
+        Add<WbFishNameTextMesh>(Object("Fish Name Template"), c => c.fishNameObject = fishName);
 
         BuildDiveHud(input, camera);
     }
@@ -102,28 +102,28 @@ public static partial class Scenes
         GameObject air = Object(hud + "AirPressure");
         Add<UISprite>(air);
         UILabel airLabel = DiveLabel(hud + "AirPressure/lblAirPressure");
-        DiveAdd<HUDAirPressure>(air, c => c.AirPressureLabel = airLabel);
+        Add<HUDAirPressure>(air, c => c.AirPressureLabel = airLabel);
         UILabel depthLabel = DiveLabel(hud + "DepthGauge/lblDepth");
-        DiveAdd<HUDDepthGauge>(Object(hud + "DepthGauge/Needle"), c => c.DepthLabel = depthLabel);
+        Add<HUDDepthGauge>(Object(hud + "DepthGauge/Needle"), c => c.DepthLabel = depthLabel);
         Add<HUDRotatingCompass>(Object(hud + "Compass/Arrow"));
 
         UILabel timeLabel = DiveLabel(hud + "DivingTimer");
-        DivingTimer timer = DiveAdd<DivingTimer>(timeLabel.gameObject, c => c.timeLabel = timeLabel);
+        DivingTimer timer = Add<DivingTimer>(timeLabel.gameObject, c => c.timeLabel = timeLabel);
         GameObject speedMode = Object(hud + "btn_speedMode");
-        SpeedModeToggle toggle = DiveAdd<SpeedModeToggle>(speedMode, c => { c.inputController = input; c.divingTimer = timer; });
+        SpeedModeToggle toggle = Add<SpeedModeToggle>(speedMode, c => { c.inputController = input; c.divingTimer = timer; });
         Add<UIButton>(speedMode).onClick.Add(new EventDelegate(toggle, "ToggleSpeedMode"));
 
         GameObject warning = Object(hud + "SpeedWarning");
         Add<UIWidget>(warning);
         UILabel warningLabel = DiveLabel(hud + "SpeedWarning/lblSpeed");
-        DiveAdd<SpeedWarning>(warning, c => { c.cameraController = camera; c.container = warning; c.label = warningLabel; });
+        Add<SpeedWarning>(warning, c => { c.cameraController = camera; c.container = warning; c.label = warningLabel; });
         GameObject indicator = Object(hud + "SpeedIndicator");
         UISlider slider = Add<UISlider>(indicator);
-        DiveAdd<SpeedIndicator_PC>(indicator, c => { c.inputController = input; c.slider = slider; });
+        Add<SpeedIndicator_PC>(indicator, c => { c.inputController = input; c.slider = slider; });
         GameObject multi = Object(hud + "btn_speedMulti");
         UILabel multiLabel = DiveLabel(hud + "btn_speedMulti/lblMulti");
         UILabel speedLabel = DiveLabel(hud + "btn_speedMulti/lblSpeed");
-        MultiSpeedButton multiButton = DiveAdd<MultiSpeedButton>(multi, c =>
+        MultiSpeedButton multiButton = Add<MultiSpeedButton>(multi, c =>
         {
             c.multiLabel = multiLabel; c.speedLabel = speedLabel; c.camController = camera; c.maxMulti = 4;
         });
@@ -136,7 +136,7 @@ public static partial class Scenes
             sprites[i] = Add<UISprite>(Object(hud + "NavigationIcons/" + icons[i]));
             sprites[i].spriteName = "ico_" + icons[i];
         }
-        DiveAdd<HighlightNavigationIcons>(Object(hud + "NavigationIcons"), c =>
+        Add<HighlightNavigationIcons>(Object(hud + "NavigationIcons"), c =>
         {
             c.arrowUp = sprites[0]; c.arrowDown = sprites[1]; c.arrowRight = sprites[2]; c.arrowLeft = sprites[3]; c.mouse = sprites[4];
             c.arrowUpActive = "ico_arrowUp_active"; c.arrowDownActive = "ico_arrowDown_active";
@@ -148,15 +148,6 @@ public static partial class Scenes
         GameObject home = Object(hud + "btn_home");
         ButtonExit exit = Add<ButtonExit>(home);
         Add<UIButton>(home).onClick.Add(new EventDelegate(exit, "OnButtonHome"));
-    }
-
-    /// <summary>Adds a component, sets the references the scene author wired, then fills the rest as Add does.</summary>
-    static T DiveAdd<T>(GameObject go, Action<T> set) where T : Component
-    {
-        T component = go.AddComponent<T>();
-        set(component);
-        Wire(component, 0);
-        return component;
     }
 
     static UILabel DiveLabel(string path) { return Add<UILabel>(Object(path)); }

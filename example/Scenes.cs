@@ -97,10 +97,14 @@ public static partial class Scenes
         return go;
     }
 
-    /// <summary>Adds a component and fills its serialized fields as a loaded scene would.</summary>
-    public static T Add<T>(GameObject go) where T : Component
+    /// <summary>
+    /// Adds a component, sets the references the scene author wired (set), then fills the other serialized
+    /// fields as a loaded scene would.
+    /// </summary>
+    public static T Add<T>(GameObject go, Action<T> set = null) where T : Component
     {
         T component = go.AddComponent<T>();
+        if (set != null) set(component);
         Wire(component, 0);
         return component;
     }
