@@ -79,9 +79,11 @@ public class HotSpotInteraction : MonoBehaviour {
         GameObject hotspotItemsContainer = scrollViewHotspots.transform.FindChild("hotspotItemsContainer").gameObject;
 
         string[] splittedHotspotMarkerName = hotSpotmarkerName.Split('_');
-        // The third '_'-separated part must parse as an integer and is padded to three digits,
-        // e.g. "MARKER_HOTSPOT_7" gives "h007"; fewer parts or non-digits throw.
-        string hotSpotName = "h" + int.Parse(splittedHotspotMarkerName[2]).ToString("D3");
+        // A reef hotspot's number is padded to three digits, e.g. "MARKER_HOTSPOT_7" gives "h007";
+        // a user hotspot's marker ends in its id, e.g. "MARKER_HOTSPOT_user_ab12" gives "user_ab12".
+        int hotSpotNumber;
+        string hotSpotName = int.TryParse(splittedHotspotMarkerName[2], out hotSpotNumber) ? "h" + hotSpotNumber.ToString("D3")
+            : string.Join("_", splittedHotspotMarkerName, 2, splittedHotspotMarkerName.Length - 2);
 
         GameObject hotSpotItem = hotspotItemsContainer.transform.FindChild(hotSpotName).gameObject;
 

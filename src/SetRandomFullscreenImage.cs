@@ -108,16 +108,15 @@ public class SetRandomFullscreenImage : MonoBehaviour
 
 	public void LoadImage(bool update = false)
 	{
-		int oldImg = currentImage;
 		// A new index is rolled only when none has been chosen yet and the caller asks for it.
 		if (currentImage < 0 && update) ReRollImage();
 
 		// The index is zero-padded to two digits, so 3 becomes "Background_pic_03".
 		string imgName = IMG_NAME + currentImage.ToString().PadLeft(2, '0');
 
-		// The texture is reloaded only when none is cached or the index changed. The old texture
-		// is destroyed first so only one stays in memory.
-		if (currentBackgroundPic == null || oldImg != currentImage)
+		// The texture is reloaded only when none is cached or it is not the current index's. The old
+		// texture is destroyed first so only one stays in memory.
+		if (currentBackgroundPic == null || currentBackgroundPic.name != imgName)
 		{
 			if (currentBackgroundPic != null)
 			{

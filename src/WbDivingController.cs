@@ -298,6 +298,8 @@ public class WbDivingController : MonoBehaviour {
 	public void Update() {
 		updateDeltaTime();
 		moveController.Update();
+		currentPosition = transform.position;
+		currentDirection = transform.forward;
 		
 		// The dive clock and air use only advance while neither paused nor editing the profile.
 		if ( !divingPaused && !editingProfileSettings ) {

@@ -175,8 +175,11 @@ public class AppWideTests : IDisposable
         Start();
         SetRandomFullscreenImage loading = GameObject.Find("LoadingScreen").GetComponent<SetRandomFullscreenImage>();
         string tip = R + "LoadingScreen/Container/Texture/";
-        loading.Show();
-        Assert.NotNull(loading.screenTexture.mainTexture);
+        for (int i = 0; i < 5; i++)   // each load rolls a picture and shows it
+        {
+            loading.Show();
+            Assert.Equal("Background_pic_0" + SetRandomFullscreenImage.currentImage, loading.screenTexture.mainTexture.name);
+        }
         Assert.StartsWith("Tip", Text(tip + "lblText"));
         Assert.NotNull(GameObject.Find(tip + "quickTipsIcon"));
         loading.Hide();

@@ -67,6 +67,10 @@ public class DiveTests
         GameObject.Find("DivingController").transform.position = new Vector3(0, -10, 0);
         Actions.Run("frames 2");
         Assert.NotEqual(GameObject.Find("Underwater Light").GetComponent<WbCaustics>().nullTexture, caustics.cookie);
+        GameObject.Find("DivingController").transform.position = new Vector3(100, -28, 0);  // away from the fish, near the plane
+        Actions.Run("frames 2");
+        Assert.True(GameObject.Find("Deep Water Plane").GetComponent<MeshRenderer>().enabled);
+        Assert.DoesNotContain(FishFinder.mFishList, f => f && f.gameObject.GetComponentInChildren<TextMesh>().GetComponent<MeshRenderer>().enabled);
         Host.Stop();
     }
 

@@ -150,15 +150,21 @@ public class GuidanceTests
     }
 
     [Fact]
-    public void UserHotspotsAreAddedOnce()
+    public void UserHotspotsAreAddedOnceAndOpenFromTheReef()
     {
         string data = Host.NewDataFolder();
         string dir = Path.Combine(data, "user", "User", "Reefs", "EG", "EG_MPN001", "Hotspots");
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, "u1.xml"), "<Hotspot><Reference>user_u1</Reference><Type>user</Type>" +
-            "<Position><X>10</X><Y>-16</Y><Z>0</Z></Position><Languages /><Pictures /></Hotspot>");
+            "<Position><X>45</X><Y>-16</Y><Z>-25</Z></Position><Languages><Language><Code>en</Code><IsDefault>true</IsDefault>" +
+            "<Title>My spot</Title><Description>Where we saw the turtle.</Description></Language></Languages><Pictures /></Hotspot>");
         Enter(data);
         Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<MarkerObject>(), m => m.name == "MARKER_HOTSPOT_user_u1"));
+        Run("click " + Bar + "Tabs/btnHotspots", "click " + Bar + "HotspotTab/Scroll View/hotspotItemsContainer/h002", "frames 30");
+        Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("MARKER_HOTSPOT_user_u1").transform.position);
+        string at = "mouse " + (int)p.x + " " + (int)p.y;
+        Run(at + " move", at + " down", at + " up", "frames 20");
+        Assert.Equal("Where we saw the turtle.", Actions.Show(Bar + "Description")[0]);
         Host.Stop();
     }
 
