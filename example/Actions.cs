@@ -1,5 +1,5 @@
 // The user's actions, one a line: frames N, click PATH, hover PATH, type PATH TEXT, select PATH VALUE,
-// toggle PATH on|off, key NAME, mouse X Y down|up|move, wheel D, show PATH, quit.
+// toggle PATH on|off, key NAME, mouse X Y down|up|move [left|right], wheel D, show PATH, quit.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,7 +37,8 @@ public static class Actions
                 Find(words[1]).GetComponent<UIInput>().value = rest;
                 break;
             case "select":
-                Find(words[1]).GetComponent<UIPopupList>().value = rest;
+                UIPopupList list = Find(words[1]).GetComponent<UIPopupList>();
+                list.value = list.items.Find(item => item.Trim() == rest) ?? rest;   // localized items may end in a space
                 break;
             case "toggle":
                 Find(words[1]).GetComponent<UIToggle>().value = rest == "on";
@@ -46,11 +47,11 @@ public static class Actions
                 Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                 break;
             case "mouse":
-                string[] xy = { words[1], words[2].Split(' ')[0] };
-                string what = words[2].Contains(" ") ? words[2].Split(' ')[1] : "move";
-                Input.SetMousePosition(new Vector3(float.Parse(xy[0], CultureInfo.InvariantCulture),
-                                                   float.Parse(xy[1], CultureInfo.InvariantCulture), 0));
-                if (what != "move") Input.SetMouseButton(0, what == "down");
+                string[] yWhat = words[2].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                string what = yWhat.Length > 1 ? yWhat[1] : "move";
+                Input.SetMousePosition(new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture),
+                                                   float.Parse(yWhat[0], CultureInfo.InvariantCulture), 0));
+                if (what != "move") Input.SetMouseButton(yWhat.Length > 2 && yWhat[2] == "right" ? 1 : 0, what == "down");
                 UICamera.Pointer(what == "move" ? (bool?)null : what == "down");
                 break;
             case "wheel":

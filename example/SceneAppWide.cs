@@ -11,6 +11,8 @@ public static partial class Scenes
     static partial void BuildAppWide(int level)
     {
         GameObject root = Object("UI Root");
+        // As NGUI's root: 2 units for the screen's height, here far below the 3D scene (once all parts are under it).
+        Late(() => { root.transform.position = new Vector3(0f, -10000f, 0f); root.transform.localScale = Vector3.one * (2f / Screen.height); });
         GameObject uiCamera = Object("UI Root/UI Camera");
         Add<Camera>(uiCamera);
         Add<UICamera>(uiCamera);

@@ -1,7 +1,7 @@
 // Level 3, dive mode: the input object "Diving Tool", the diver's camera "DivingController", the dive
-// HUD under the NGUI root, the fish-name template, water, lights, sun rays, particles and minimap, and
-// the scene's inspector references. The reef itself comes from the high-res bundle; the loading
-// screen from the app-wide part.
+// HUD under the NGUI root (with the tour drop-down), the fish-name template, water, lights, sun rays,
+// particles and minimap, and the scene's inspector references. The reef itself comes from the
+// high-res bundle; the loading screen from the app-wide part.
 using System;
 using UnityEngine;
 
@@ -144,6 +144,13 @@ public static partial class Scenes
             c.mouseActive = "ico_mouse_active";
             c.inputController = input;
         });
+
+        // The tour drop-down, filled with the reef's tours when the high-res bundle loads.
+        GameObject tourDropDown = Object(hud + "TourDropDown");
+        UIPopupList popUp = Add<UIPopupList>(tourDropDown);
+        UILabel tourLabel = DiveLabel(hud + "TourDropDown/lblTour");
+        PopUpListTours tours = Add<PopUpListTours>(tourDropDown, c => { c.popUpList = popUp; c.tourLabel = tourLabel; });
+        popUp.onChange.Add(new EventDelegate(tours, "OnValueChanged"));
 
         GameObject home = Object(hud + "btn_home");
         ButtonExit exit = Add<ButtonExit>(home);

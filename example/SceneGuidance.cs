@@ -1,7 +1,7 @@
 // The guidance tool part of level 2: the controller object ("Guidance Tool"), Overview, the tour
 // drawer, the transform marker, the cameras with the compass, and the UI under
 // "UI Root/UIGuidanceTool": loading screen, reef name, bottom bar (reef, hotspot and tour tabs with
-// their item prefabs and the picture strip), media viewer, tour drop-down and the view toggles.
+// their item prefabs and the picture strip), media viewer and the view toggles.
 using UnityEngine;
 
 public static partial class Scenes
@@ -22,6 +22,7 @@ public static partial class Scenes
         CompassController compass = GuidanceComponent<CompassController>("Compass Camera/Compass");
         compass.goCamera = mainCamera;
         compass.transform.localPosition = new Vector3(0, 0, 1);
+        compass.transform.localScale = Vector3.one * 0.12f;   // about 80 px across, at its place on the right (Update)
         compass.gameObject.AddComponent<BoxCollider>();
         compass.gameObject.AddComponent<MeshRenderer>();
 
@@ -235,7 +236,7 @@ public static partial class Scenes
         return v;
     }
 
-    /// <summary>Time of day, season, shading, hotspot and tour toggles, and the tour drop-down.</summary>
+    /// <summary>Time of day, season, shading, hotspot and tour toggles.</summary>
     static void BuildGuidanceToggles(BottomBarGuidanceTool bottomBar)
     {
         GameObject sky = Object("Sky");
@@ -287,11 +288,6 @@ public static partial class Scenes
         tours.goActive = GuidanceButton(GuidanceUI + "Toggles/TourToggle/btnHide", tours, "OnHideTourClick").gameObject;
         tours.goInactive = GuidanceButton(GuidanceUI + "Toggles/TourToggle/btnShow", tours, "OnShowTourClick").gameObject;
         tours.goActive.SetActive(false);
-
-        PopUpListTours dropDown = GuidanceComponent<PopUpListTours>(GuidanceUI + "TourDropDown");
-        dropDown.popUpList = GuidanceComponent<UIPopupList>(GuidanceUI + "TourDropDown");
-        dropDown.tourLabel = GuidanceLabel(GuidanceUI + "TourDropDown/lblTour", "");
-        dropDown.popUpList.onChange.Add(new EventDelegate(dropDown, "OnValueChanged"));
     }
 
     static void BuildGuidanceLoadingScreen()

@@ -44,7 +44,7 @@ public static partial class Scenes
         regionMap.locationMarkerPrefab = regionBundle.LoadPrefabFromRegionBundle("LocationMarker") as GameObject;
         mapPrefab.AddComponent<SVGMap>().regionBundle = regionBundle;
         mapPrefab.AddComponent<UIXWidget>();
-        mapPrefab.AddComponent<BoxCollider>();
+        mapPrefab.AddComponent<BoxCollider>().size = new Vector3(1f, 1f, 0f);   // flat on the map, behind its markers
 
         // The search box; its result row is a prefab too.
         GameObject resultPrefab = new GameObject("SearchResultPrefab");
