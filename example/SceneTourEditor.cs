@@ -46,7 +46,7 @@ public static partial class Scenes
         marker.mEditTour = editTour;
         GameObject hotspotTooltip = Object("UI Root/UIGuidanceTool/HotspotTooltip");
         hotspotTooltip.AddComponent<UIWidget>().SetDimensions(200, 40);
-        hotspotTooltip.AddComponent<HotspotTooltipCtrl>().lbl_hotspotName = EditorLabel("UI Root/UIGuidanceTool/HotspotTooltip/lblHotspotName", "");
+        hotspotTooltip.AddComponent<HotspotTooltipCtrl>().lbl_hotspotName = GuidanceLabel("UI Root/UIGuidanceTool/HotspotTooltip/lblHotspotName", "");
         hotspotTooltip.SetActive(false);
         marker.mHotspotToolTip = hotspotTooltip;
 
@@ -63,15 +63,15 @@ public static partial class Scenes
         DlgTourEdit tourDialog = Object(EditorUI + "DlgTourEdit").AddComponent<DlgTourEdit>();
         EditorInput(dlg + "Title");
         EditorInput(dlg + "Description");
-        tourDialog.goPhotoNr = EditorLabel(dlg + "lblPhotoNr", "");
+        tourDialog.goPhotoNr = GuidanceLabel(dlg + "lblPhotoNr", "");
         EditorStates(dlg + "Specs/Difficulty", 4);
         EditorStates(dlg + "Specs/StartingPoint", 4);
         ReefButtonStateChange duration = EditorStates(dlg + "Specs/Duration", 0);
-        duration.lbl_duration1 = EditorLabel(dlg + "Specs/Duration/lbl1", "0");
-        duration.lbl_duration10 = EditorLabel(dlg + "Specs/Duration/lbl10", "0");
-        duration.lbl_duration100 = EditorLabel(dlg + "Specs/Duration/lbl100", "0");
-        EditorCall(dlg + "Specs/Duration/btnIncrease", duration, "OnClickIncreaseDurationButton");
-        EditorCall(dlg + "Specs/Duration/btnDecrease", duration, "OnClickDecreaseDurationButton");
+        duration.lbl_duration1 = GuidanceLabel(dlg + "Specs/Duration/lbl1", "0");
+        duration.lbl_duration10 = GuidanceLabel(dlg + "Specs/Duration/lbl10", "0");
+        duration.lbl_duration100 = GuidanceLabel(dlg + "Specs/Duration/lbl100", "0");
+        GuidanceButton(dlg + "Specs/Duration/btnIncrease", duration, "OnClickIncreaseDurationButton");
+        GuidanceButton(dlg + "Specs/Duration/btnDecrease", duration, "OnClickDecreaseDurationButton");
         AppConfig appConfig = AppConfig.instance;
         EditorButton("DlgTourEdit/btnSave", overview, "SaveTour", null, null, null, null, tourDialog, "tourName", appConfig, "reefId",
             tourDialog, "tourText", tourDialog, "tourChallenge", tourDialog, "tourDivetime", null, null);
@@ -81,7 +81,7 @@ public static partial class Scenes
         DlgHotspotEdit hotspotDialog = Object(EditorUI + "DlgHotspotEdit").AddComponent<DlgHotspotEdit>();
         EditorInput(dlg + "Title");
         EditorInput(dlg + "Description");
-        hotspotDialog.goPhotoNr = EditorLabel(dlg + "lblPhotoNr", "");
+        hotspotDialog.goPhotoNr = GuidanceLabel(dlg + "lblPhotoNr", "");
         EditorButton("DlgHotspotEdit/btnSave", overview, "SaveHotspot", null, null, null, null, hotspotDialog, "tourName", appConfig, "reefId",
             hotspotDialog, "tourText", hotspotDialog, "tourName");
     }
@@ -89,7 +89,7 @@ public static partial class Scenes
     /// <summary>A button under the editor whose click calls target.method; arguments are fixed values, or (object, field) pairs.</summary>
     static void EditorButton(string path, MonoBehaviour target, string method, params object[] args)
     {
-        UIButton button = EditorComponent<UIButton>(EditorUI + path);
+        UIButton button = GuidanceComponent<UIButton>(EditorUI + path);
         EventDelegate call = new EventDelegate(target, method);
         bool pairs = args.Length == 2 * call.parameters.Length;
         if (!pairs && args.Length != call.parameters.Length) throw new System.ArgumentException(method + ": one value or one (object, field) pair per parameter");
@@ -105,40 +105,21 @@ public static partial class Scenes
     /// <summary>A text field of a dialog: the input on the field, its label the "Content" child the dialog reads.</summary>
     static void EditorInput(string path)
     {
-        UIInput input = EditorComponent<UIInput>(path);
-        input.label = EditorLabel(path + "/Content", "");
+        UIInput input = GuidanceComponent<UIInput>(path);
+        input.label = GuidanceLabel(path + "/Content", "");
     }
 
     /// <summary>A state button of the tour specs with its "ico_state_" icons and +/- buttons.</summary>
     static ReefButtonStateChange EditorStates(string path, int icons)
     {
-        ReefButtonStateChange states = EditorComponent<ReefButtonStateChange>(path);
-        for (int i = 0; i < icons; i++) EditorComponent<UISprite>(path + "/ico_state_" + i);
+        ReefButtonStateChange states = GuidanceComponent<ReefButtonStateChange>(path);
+        for (int i = 0; i < icons; i++) GuidanceComponent<UISprite>(path + "/ico_state_" + i);
         if (icons > 0)
         {
-            EditorCall(path + "/btnIncrease", states, "onClickIncreaseButton");
-            EditorCall(path + "/btnDecrease", states, "onClickDecreaseButton");
+            GuidanceButton(path + "/btnIncrease", states, "onClickIncreaseButton");
+            GuidanceButton(path + "/btnDecrease", states, "onClickDecreaseButton");
         }
         return states;
-    }
-
-    static T EditorComponent<T>(string path) where T : Component
-    {
-        GameObject go = Object(path);
-        return go.GetComponent<T>() ?? go.AddComponent<T>();
-    }
-
-    static UILabel EditorLabel(string path, string text)
-    {
-        UILabel label = EditorComponent<UILabel>(path);
-        label.text = text;
-        return label;
-    }
-
-    /// <summary>A button at a full path whose click calls target.method.</summary>
-    static void EditorCall(string path, MonoBehaviour target, string method)
-    {
-        EditorComponent<UIButton>(path).onClick.Add(new EventDelegate(target, method));
     }
 
     static Texture EditorTexture(string name)
