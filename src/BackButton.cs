@@ -390,6 +390,11 @@ public class BackButton : MonoBehaviour {
       Debug.Log("DoActionMediaViewer");
 
     hamburgerManager.HideAllWidgets();
+
+    if (Application.loadedLevel == 3) {
+      divingTool.SetActive(true);
+    }
+
     RemoveBackAction();
     RecreateLastState();
   }
