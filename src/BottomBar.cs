@@ -39,6 +39,7 @@ public class BottomBar : MonoBehaviour {
 	private string reefName;
 
 	private bool isDownloading;
+	private int completedBundles;
 	
 	// safari tour
 	private List<GameObject> safariTourItems = new List<GameObject>();
@@ -103,8 +104,10 @@ public class BottomBar : MonoBehaviour {
         // its reef is still running.
         this.isDownloading = false;
 
-		// These static listeners are added on every GetObjects call, unlike the appConfig ones
-		// above.
+		// These static listeners are removed and added again on every GetObjects call, unlike the
+		// appConfig ones above, so only one of each stays registered.
+		ReefDownloadList.RemoveOnDownloadCancelListener(new ReefDownloadList.OnDownloadCancelListener(OnDownloadCancel));
+		ReefConfig.RemoveOnDeleteBundleListener(new ReefConfig.OnDeleteBundle(OnDeleteBundle));
 		ReefDownloadList.AddOnDownloadCancelListener(new ReefDownloadList.OnDownloadCancelListener(OnDownloadCancel));						
 		ReefConfig.AddOnDeleteBundleListener(new ReefConfig.OnDeleteBundle(OnDeleteBundle));		
 	}
@@ -162,6 +165,7 @@ public class BottomBar : MonoBehaviour {
 		// safari list that was never opened.
 		if(this.reefId != null && !this.reefId.Equals(reefId)) {
 			ReefIdChanged();
+			isDownloading = false;
 		}
 		this.reefId = reefId;
 
@@ -439,6 +443,7 @@ public class BottomBar : MonoBehaviour {
 	
 	private void OnDownloadStart(string itemType, string itemId) {
 		if(itemId == reefId) {
+			if(!isDownloading) completedBundles = 0;
 			isDownloading = true;
 			goDownloading.SetActive(true);
 			goDownload.SetActive(false);
@@ -474,14 +479,17 @@ public class BottomBar : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The first bundle to finish clears isDownloading and shows Dive, even while the other two
-	/// bundles are still loading.
+	/// Dive is shown and isDownloading cleared only once all three bundles started by
+	/// OnDownloadClick have finished.
 	/// </summary>
 	private void OnDownloadComplete(string itemType, string itemId, WWW itemDownload) {
 		if(itemId == reefId) {
-			isDownloading = false;
-			goDive.SetActive(true);
-			goDownloading.SetActive(false);
+			completedBundles++;
+			if(completedBundles >= 3) {
+				isDownloading = false;
+				goDive.SetActive(true);
+				goDownloading.SetActive(false);
+			}
 		}
 	}
 
@@ -685,10 +693,10 @@ public class BottomBar : MonoBehaviour {
         int y = this.safariTourItemPrefab.GetComponent<UIWidget>().height;
         for(int i=0; i < safariTourItems.Count; i++) {
             if(i == 0) {
-                // The first item goes just below the container's top-left world corner, and each
+                // The first item goes just below the container's top-left local corner, and each
                 // next one a full prefab height below the previous. With a height of 40, items sit
                 // at top-1, top-41, top-81.
-                safariTourItems[i].transform.localPosition = this.safariTourContainer.GetComponent<UIWidget>().worldCorners[1] - Vector3.up;
+                safariTourItems[i].transform.localPosition = this.safariTourContainer.GetComponent<UIWidget>().localCorners[1] - Vector3.up;
                 safariTourItems[i].SetActive(true);
             } else {
                 safariTourItems[i].transform.localPosition = this.safariTourItems[i - 1].transform.localPosition - y * Vector3.up;

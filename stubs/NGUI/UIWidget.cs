@@ -59,15 +59,24 @@ public class UIWidget : UIRect
 
     public Vector2 localSize { get { return new Vector2(mWidth, mHeight); } }
 
-    /// <summary>Bottom-left, top-left, top-right and bottom-right corners in world space.</summary>
-    public Vector3[] worldCorners
+    /// <summary>Bottom-left, top-left, top-right and bottom-right corners in the widget's own space.</summary>
+    public Vector3[] localCorners
     {
         get
         {
             float x = mWidth * 0.5f, y = mHeight * 0.5f;
-            Transform t = transform;
-            return new[] { t.TransformPoint(new Vector3(-x, -y, 0f)), t.TransformPoint(new Vector3(-x, y, 0f)),
-                           t.TransformPoint(new Vector3(x, y, 0f)), t.TransformPoint(new Vector3(x, -y, 0f)) };
+            return new[] { new Vector3(-x, -y, 0f), new Vector3(-x, y, 0f), new Vector3(x, y, 0f), new Vector3(x, -y, 0f) };
+        }
+    }
+
+    /// <summary>The same corners in world space.</summary>
+    public Vector3[] worldCorners
+    {
+        get
+        {
+            Vector3[] c = localCorners;
+            for (int i = 0; i < c.Length; i++) c[i] = transform.TransformPoint(c[i]);
+            return c;
         }
     }
 
