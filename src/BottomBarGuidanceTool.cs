@@ -87,6 +87,8 @@ public class BottomBarGuidanceTool : MonoBehaviour
 
     private bool init;
 
+    private int m_pictureRebuildId;
+
     private OnHotspotClickedCoroutineFinished m_onHotspotClickedCoroutineFinished;
 
     private bool m_resetScrollViewPositionNotExecutedProperyBecauseGOwasDisabled = false;
@@ -384,8 +386,14 @@ public class BottomBarGuidanceTool : MonoBehaviour
         UpdatePicturePosition();
         // init is still false here, so SelectHotspot and SelectTour only mark the first items and
         // leave the description and pictures on the reef values.
-        SelectHotspot();
-        SelectTour();
+        if (hotspotItems.Count > 0)
+        {
+            SelectHotspot();
+        }
+        if (tourItems.Count > 0)
+        {
+            SelectTour();
+        }
 
         // The thumbnails made just above in SetValues are torn down at once and rebuilt one per
         // frame by this coroutine, so the reef picture list in reefPictures is the real source and
@@ -415,13 +423,12 @@ public class BottomBarGuidanceTool : MonoBehaviour
 
     private void UpdateHotspotPosition()
     {
-        if (hotspotItems == null)
+        if (hotspotItems == null || hotspotItems.Count <= 0)
         {
             return;
         }
 
-        // Every item is assumed to be as tall as the first one. An empty list throws here, because
-        // only a null list is guarded against.
+        // Every item is assumed to be as tall as the first one.
         Int32 totalItemHeight = hotspotItems[0].GetComponent<UIWidget>().height;
 
         Vector3 goPosition = hotspotItems[0].transform.localPosition;
@@ -454,7 +461,7 @@ public class BottomBarGuidanceTool : MonoBehaviour
 
     private void UpdateTourPosition()
     {
-        if (tourItems == null)
+        if (tourItems == null || tourItems.Count <= 0)
         {
             return;
         }
@@ -518,6 +525,7 @@ public class BottomBarGuidanceTool : MonoBehaviour
 
     private IEnumerator DestroyOldAndCreateNewPictures(List<ReefConfig.ReefPicture> pictures)
     {
+        int rebuildId = ++m_pictureRebuildId;
         foreach (GameObject go in imageItems)
         {
             // The thumbnail texture is created in code by Texture2D.LoadImage and not owned by an
@@ -531,6 +539,10 @@ public class BottomBarGuidanceTool : MonoBehaviour
         // Yielding one frame lets the deferred Destroy calls finish before new items are added to
         // the same container.
         yield return imageItems;
+        if (rebuildId != m_pictureRebuildId)
+        {
+            yield break;
+        }
 
         foreach (ReefConfig.ReefPicture picture in pictures)
         {
@@ -569,10 +581,18 @@ public class BottomBarGuidanceTool : MonoBehaviour
                 // One thumbnail is loaded per frame, and the strip is laid out again after each,
                 // so the row grows step by step instead of stalling a single frame.
                 yield return imageItems;
+                if (rebuildId != m_pictureRebuildId)
+                {
+                    yield break;
+                }
                 UpdatePicturePosition();
             }
         }
         yield return imageItems;
+        if (rebuildId != m_pictureRebuildId)
+        {
+            yield break;
+        }
         // Fires only after every picture has loaded. If no method is registered the delegate is
         // null and this call throws, so a listener must be registered before any tab, hotspot or
         // rebuild starts this coroutine.
