@@ -140,7 +140,7 @@ public class CameraController : ElnorioBehaviour {
 
 	public float rotationX {
 		get{
-			return base.trans.rotation.x;
+			return base.trans.rotation.eulerAngles.x;
 		}
 		set {
 			base.trans.rotation = Quaternion.Euler(new Vector3(value, base.trans.rotation.eulerAngles.y, base.trans.rotation.eulerAngles.z));
@@ -148,7 +148,7 @@ public class CameraController : ElnorioBehaviour {
 	}
 	public float rotationY {
 		get {
-			return base.trans.rotation.y;
+			return base.trans.rotation.eulerAngles.y;
 		}
 		set{
 			base.trans.rotation = Quaternion.Euler(new Vector3(base.trans.rotation.eulerAngles.x, value , base.trans.rotation.eulerAngles.z));
@@ -595,6 +595,7 @@ public class CameraController : ElnorioBehaviour {
 	}
 
 	public void Subscribe(InputController ic) {
+		if(ic == null) return;
 		ic.On_Input += new InputEvent(OnInput);
 	}
 	
@@ -963,10 +964,8 @@ public class CameraController : ElnorioBehaviour {
 	}
 	
 	private void OnControllerColliderHit(ControllerColliderHit hit) {
-		// m_collLayerM holds a layer index, not a bit mask, so this test is a bitwise AND of two
-		// layer numbers.
-		int h = hit.gameObject.layer & m_collLayerM;
-		if(h >= 1) {
+		// m_collLayerM holds a layer index, not a bit mask, so the two layer numbers are compared.
+		if(hit.gameObject.layer == m_collLayerM) {
 			Vector3 delta = hit.point - trans.position;
 			// Pushes the focus back out by the controller radius along the hit normal.
 			delta += hit.normal * m_cController.radius;
