@@ -235,6 +235,7 @@ public class CreateRiffStaticObjects : MonoBehaviour
                 RiffCorals[i++] = t;
             }
         }
+        RiffObjectMaterials = new Material[Mathf.Max(NUM_OBJECTS, RiffCorals.Length)];
     }
 
     // Update is called once per frame
