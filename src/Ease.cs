@@ -22,7 +22,7 @@ public static class Ease
 			r = t * t;
 			break;
 		case EaseType.Cubic:
-			r = t * t * t;
+			r = Mathf.Abs( t * t * t );
 			break;
 		case EaseType.Circular:
 			// Cosine curve: t = 0.5 gives 1 - cos(pi/4), about 0.293.
@@ -106,11 +106,12 @@ public abstract class Easer
 	}
 
 	/// <summary>
-	/// This overload leaves in_min and in_max at zero, so MapZeroOne divides by zero unless the
-	/// input range is set some other way.
+	/// This overload takes the input range as 0..1.
 	/// </summary>
 	public Easer ( float out_min, float out_max )
 	{
+		this.in_min = 0f;
+		this.in_max = 1f;
 		this.out_min = out_min;
 		this.out_max = out_max;
 	}
