@@ -23,13 +23,14 @@ public class FishTour : MonoBehaviour {
     //--- Init Object
     public int              mID;    // Group ID
     /// <summary>
-    /// Layer lookup at field init runs during object construction.
+    /// Fish layer index, looked up in init.
     /// </summary>
-    private int             ILAYER_FISH = LayerMask.NameToLayer(Overview.STR_LAYER_FISH_LAYER);
+    private int             ILAYER_FISH;
 
     public void init(int id, int sel, float speed, Transform parent, Vector3[] apos)
     {
         mID = id;
+        ILAYER_FISH = LayerMask.NameToLayer(Overview.STR_LAYER_FISH_LAYER);
         mNumPos = apos.Length;
         mPos = apos;
         mSpeed = speed;
