@@ -389,10 +389,11 @@ public static class GOTools
 								break;
 							
 							case "visibility":
-								// Unlike the shadow cases there is no renderer check, so a leaf
-								// without a renderer throws here; the catch takes FormatException
-								// only.
-								child.renderer.enabled = Convert.ToBoolean(thisValue.ToLowerInvariant());
+								// As in the shadow cases, a leaf without a renderer is skipped.
+								if(child.renderer != null)
+								{
+									child.renderer.enabled = Convert.ToBoolean(thisValue.ToLowerInvariant());
+								}
 								break;
 							
 							default:
