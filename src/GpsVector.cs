@@ -61,7 +61,7 @@ public class GpsVector
 			{
 				// Parses the untrimmed input, so a comma decimal here fails, is logged, and leaves
 				// 0.
-				res = double.Parse(strCoord, System.Globalization.CultureInfo.InvariantCulture);
+				res = double.Parse(strCoord, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch(System.FormatException e)
 			{
