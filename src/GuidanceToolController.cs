@@ -39,6 +39,7 @@ public class GuidanceToolController : MonoBehaviour
                 Debug.LogError("Reef is null, types (" + reefBundleTypes + ")");
             }
             FlurryEvents.SendDataError(ERROR_NO_REEFBUNDLE, reefId);
+            return;
         }
 
         _reef = reef;
