@@ -379,6 +379,13 @@ public class GuidingTour : MonoBehaviour
 			
 			UpdateTourLine();
 		}
+		else
+		{
+			// Fewer than three markers make no spline, so a route built before loses its line.
+			clearLine();
+			if(mSpline != null)
+				DestroyImmediate(mSpline);
+		}
 	}
 	
 	/// <summary>
@@ -518,7 +525,7 @@ public class GuidingTour : MonoBehaviour
 	
 	public void DeleteMarkerInternal(GameObject marker)
 	{
-		// At least three markers must remain after a delete, so a spline can still be built.
+		// Only a tour of three or more markers loses one, so at least two remain.
 		if(mMarkerGOList.Count > 2)
 		{
 			if(mMarkerGOList.Contains(marker))
