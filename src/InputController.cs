@@ -339,7 +339,7 @@ public class InputController : MonoBehaviour
         _et.enabledNGuiMode = true;
         _et.enableRemote = true;
         _et.nGUICameras.Add(NGUI_Camera);
-        _et.nGUILayers.value = LayerMask.NameToLayer( Overview.STR_LAYER_NGUI );
+        _et.nGUILayers.value = 1 << LayerMask.NameToLayer( Overview.STR_LAYER_NGUI );
         _et.swipeKey = KeyCode.None;
         _et.twistKey = KeyCode.None;
         _et.minPinchLength = TOUCH_MIN_ZOOM;
