@@ -57,6 +57,7 @@ public class MapMarkerGroup : MonoBehaviour
 		// Five seconds at .25 second ticks is 20 ticks before collapse, unless a hover resets the
 		// count.
 		m_currTimeDelay = m_timeOffset;
+		StopCoroutine ("DelayedCollapseContent");
 		StartCoroutine ("DelayedCollapseContent");
 
 	}

@@ -10,6 +10,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         readonly IEnumerator routine;
         internal bool done;
+        internal string methodName;  // set when started by name
         object wait;                 // what the last yield returned
         int yieldFrame;              // frame of the last yield (a wait ends at a later frame)
         float resumeTime;

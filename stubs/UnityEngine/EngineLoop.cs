@@ -172,9 +172,10 @@ namespace UnityEngine
                 if (t) RefreshTree(t.gameObject);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(MonoBehaviour owner, string methodName = null)
         {
-            foreach (Coroutine c in coroutines) if (c.owner == owner) c.done = true;
+            foreach (Coroutine c in coroutines)
+                if (c.owner == owner && (methodName == null || c.methodName == methodName)) c.done = true;
         }
 
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay) { invokes.Add((owner, method, Time.time + delay)); }

@@ -41,8 +41,12 @@ namespace UnityEngine
         }
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(Messages.Call(this, methodName, null) as IEnumerator);
+            Coroutine c = StartCoroutine(Messages.Call(this, methodName, null) as IEnumerator);
+            if (c != null) c.methodName = methodName;
+            return c;
         }
+        /// Stops the coroutines of this script that were started by this method name.
+        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, methodName); }
 
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
