@@ -440,13 +440,13 @@ public class MovementController
 			rotationY = clampAngle (rotationY, minimumY, maximumY);
 		}
 
-		// Both speed checks run every frame, so holding W alone still lerps once toward swimSpeed
-		// and once toward 0, easing the top speed below swimSpeed.
+		// Both speed checks run every frame; each eases toward 0 only while the opposite
+		// direction key is not held.
 		if(Input.GetKey (KeyCode.W) || Input.GetKey (KeyCode.UpArrow))
 		{
 			currentSwimSpeed = Mathf.Lerp (currentSwimSpeed, swimSpeed, curSpeed);
 		}
-		else
+		else if(!(Input.GetKey (KeyCode.S) || Input.GetKey (KeyCode.DownArrow)))
 		{
 			currentSwimSpeed = Mathf.Lerp (currentSwimSpeed, 0, curSpeed);
 		}
@@ -456,7 +456,7 @@ public class MovementController
             // Reverse targets a quarter of swimSpeed, e.g. -0.25 for swimSpeed 1.
             currentSwimSpeed = Mathf.Lerp(currentSwimSpeed, -swimSpeed / 4, curSpeed);
         }
-		else
+		else if(!(Input.GetKey (KeyCode.W) || Input.GetKey (KeyCode.UpArrow)))
 		{
             currentSwimSpeed = Mathf.Lerp(currentSwimSpeed, 0, curSpeed);
         }
