@@ -1209,7 +1209,7 @@ public class Overview : MonoBehaviour {
 
     /// <summary>
     /// Only opens in selection mode. Outside the guidance tool the camera jumps to the tour; in it
-    /// the overview rig focuses on the first track point, which throws on an empty track.
+    /// the overview rig focuses on the first track point, if the track has one.
     /// </summary>
     public void OpenTourInternal(ReefConfig.Tour tour, bool flyToTour)
     {
@@ -1232,7 +1232,7 @@ public class Overview : MonoBehaviour {
             if (appController != null && appController.appState == AppController.AppState.GuidanceTool)
             {
                 OverviewCameraRig ocr = GameObject.FindObjectOfType<OverviewCameraRig>();
-                if (ocr)
+                if (ocr && tour.track != null && tour.track.Count > 0)
                 {
                     Vector3 pos = tour.track[0].GetPos();
                     ocr.TacticalFocus(pos);
