@@ -202,6 +202,8 @@ public class OverviewCameraRig : MonoBehaviour
 		
 		desiredCameraLocation = new GameObject();
 		desiredCameraLocation.name = "DesiredCameraLocation";
+		lastGoodPosition = this.transform.position;
+		lastGoodRotation = this.transform.rotation;
 		desiredCameraLocation.transform.position = this.transform.position;
 		desiredCameraLocation.transform.rotation = this.transform.rotation;		
 		
@@ -500,6 +502,8 @@ public class OverviewCameraRig : MonoBehaviour
 		
 		// The startup pose records the most recent default view.
 		StartupPosition = desiredCameraLocation.transform.position;
+		lastGoodPosition = desiredCameraLocation.transform.position;
+		lastGoodRotation = desiredCameraLocation.transform.rotation;
 		StartupRotation = desiredCameraLocation.transform.rotation ;
 		
 		// A fresh default view counts as valid, so any pending recovery is cancelled.
@@ -1036,11 +1040,11 @@ public class OverviewCameraRig : MonoBehaviour
 					if(recoverPosition)
 					{
                         // Recovery mirrors the target through the last good pose, reversing the
-                        // move that lost sight of the reef. The rotation works out to the current
-                        // one unchanged.
+                        // move that lost sight of the reef. The rotation change since the last
+                        // good pose is reversed as well.
                         desiredCameraLocation.transform.position = lastGoodPosition + (lastGoodPosition - desiredCameraLocation.transform.position);
                         Quaternion differenceRotation = Quaternion.Inverse(lastGoodRotation) * desiredCameraLocation.transform.rotation;
-                        desiredCameraLocation.transform.rotation = lastGoodRotation * differenceRotation;
+                        desiredCameraLocation.transform.rotation = lastGoodRotation * Quaternion.Inverse(differenceRotation);
 						recoverPosition = false;
 						
 						if(DebugMode && Debug.isDebugBuild)
