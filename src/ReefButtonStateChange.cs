@@ -54,7 +54,7 @@ public class ReefButtonStateChange : MonoBehaviour {
 
 	public void onClickIncreaseButton() {
 
-		// Capped at the last icon index; the duration buttons below use no such cap.
+		// Capped at the last icon index; the duration buttons below are capped at three digits.
 		if (_currentState < _stateIcons.Count-1)
 			_currentState++;
 			
@@ -133,9 +133,10 @@ public class ReefButtonStateChange : MonoBehaviour {
 	public void OnClickIncreaseDurationButton()
 	{
 		
-		// Duration moves in steps of 5, and the same value selects the visible icon, so usually
-		// none matches.
-		_currentState = _currentState + 5;
+		// Duration moves in steps of 5 up to 995, and the same value selects the visible icon, so
+		// usually none matches.
+		if (_currentState + 5 < 1000)
+			_currentState = _currentState + 5;
 		
 		
 		int digit1 = SplitDigits1(_currentState);

@@ -60,6 +60,8 @@ public class TourEditorTests
         Mouse(new Vector3(80, -18, 0), false);
         Run("mouse 500 300 down", "mouse 520 320 down", "mouse 520 320 up", "frames 60");
         Mouse(points[2]);
+        // The dive time steps by 5 and stops at 995, the most its three digits show.
+        for (int i = 0; i < 200; i++) Run("click " + Ed + "DlgTourEdit/Specs/Duration/btnIncrease");
         Run("type " + Ed + "DlgTourEdit/Title My reef walk", "click " + Ed + "DlgTourEdit/Specs/Difficulty/btnIncrease",
             "click " + Ed + "DlgTourEdit/btnSave");
         Assert.Equal(Overview.Touredit_type.Touredit_SELECT, Overview.GetTourState());
@@ -71,6 +73,7 @@ public class TourEditorTests
         Assert.Equal(tour.id.Substring(5) + ".xml", Path.GetFileName(file));
         Assert.Equal("My reef walk", tour.languages[0].title);
         Assert.Equal(1, tour.challenge);
+        Assert.Equal(995, tour.divetime);
         Assert.Equal(3, tour.track.Count);
         for (int i = 0; i < 3; i++) Assert.True(Vector3.Distance(points[i] + 2 * Vector3.up, tour.track[i].GetPos()) < 2f);
 
