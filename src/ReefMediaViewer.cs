@@ -202,13 +202,15 @@ public class ReefMediaViewer : MonoBehaviour
 
         TextAsset asset = reefBundle.LoadTextFromReefBundle(reefBundleType, texName);
         Texture2D tex = new Texture2D(2, 2);
-        tex.LoadImage(asset.bytes);
         
-        // Running total in KB. systemMemorySize is in MB, so the ratio is about 1024 times the
-        // true fraction. For example, 600 KB loaded on a 1000 MB device gives 0.6, which crosses
-        // the 0.58 threshold.
-        usedMemory += ((Profiler.GetRuntimeMemorySize(asset) / 1024));
-        systemMemory = SystemInfo.systemMemorySize; //value in MB
+        // Running total in KB. systemMemorySize is in MB, so it is converted to KB before the
+        // ratio is taken.
+        if (asset != null)
+        {
+            tex.LoadImage(asset.bytes);
+            usedMemory += ((Profiler.GetRuntimeMemorySize(asset) / 1024));
+        }
+        systemMemory = SystemInfo.systemMemorySize * 1024L; //value in KB
         memoryUsage = (float)usedMemory / (float)systemMemory;
 
         if (memoryUsage > MEMORY_USAGE_THRESHOLD)
