@@ -78,7 +78,16 @@ public class RegionBundle : MonoBehaviour
             }
             else
             {
+                DestroyRegionBundle();
                 _regionBundle = assetDownload.assetBundle;
+                if (_regionBundle == null)
+                {
+                    if (onError != null)
+                    {
+                        onError("Downloaded data is not a valid asset bundle.");
+                    }
+                    yield break;
+                }
                 // The bundle's name stores the region id, and IsEqualRegionBundle compares against
                 // it.
                 _regionBundle.name = regionId;

@@ -19,7 +19,7 @@ public class StartTests
     }
 
     [Fact]
-    public void MissingRegionBundleEndsInBundleErrorAndStaysIdle()
+    public void MissingOrBrokenRegionBundleEndsInBundleErrorAndStaysIdle()
     {
         string data = Host.NewDataFolder();
         Directory.Delete(Path.Combine(data, "streaming", "Data", "Regions", "EG.bundle"), true);
@@ -28,6 +28,13 @@ public class StartTests
         Assert.Equal("BundleError", controller.appStateFinishEvent);
         Assert.Equal(AppController.AppState.None, controller.appStateNext);
         Assert.Equal(0, Application.loadedLevel);
+        Host.Stop();
+        data = Host.NewDataFolder();
+        string bundle = Path.Combine(data, "streaming", "Data", "Regions", "EG.bundle");
+        Directory.Delete(bundle, true);
+        File.WriteAllText(bundle, "not an asset bundle");
+        Host.Start(data);
+        Assert.Equal("BundleError", GameObject.Find("App Controller").GetComponent<AppController>().appStateFinishEvent);
         Host.Stop();
     }
 }
