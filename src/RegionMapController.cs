@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Globalization;
 using System.Xml.Serialization;
 
 /// <summary>
@@ -578,12 +579,12 @@ public class RegionMapController : MonoBehaviour
         regionMap.CalcDistanceFactor();
         RegionBundle regionBundle = appConfigObject.GetComponent<RegionBundle>();
 
-        // The corner coordinates come as strings; double.Parse uses the current culture and throws
+        // The corner coordinates come as strings; double.Parse uses the invariant culture and throws
         // on text it cannot read.
-        regionMap.latTopRight = double.Parse(region.latTopRight);
-        regionMap.lonTopRight = double.Parse(region.lonTopRight);
-        regionMap.latBottomLeft = double.Parse(region.latBottomLeft);
-        regionMap.lonBottomLeft = double.Parse(region.lonBottomLeft);
+        regionMap.latTopRight = double.Parse(region.latTopRight, CultureInfo.InvariantCulture);
+        regionMap.lonTopRight = double.Parse(region.lonTopRight, CultureInfo.InvariantCulture);
+        regionMap.latBottomLeft = double.Parse(region.latBottomLeft, CultureInfo.InvariantCulture);
+        regionMap.lonBottomLeft = double.Parse(region.lonBottomLeft, CultureInfo.InvariantCulture);
 
         regionMap.pixelLatTopRight = region.pixelLatTopRight;
         regionMap.pixelLonTopRight = region.pixelLonTopRight;
@@ -847,6 +848,10 @@ public class RegionMapController : MonoBehaviour
 
        
         // Needs _region, which is set only once the region bundle has finished.
+        if (_region == null)
+        {
+            return;
+        }
         ReefConfig.LanguageContent languageContent = ReefConfig.GetLanguageContent(_region.languages, GUIConfig.LangID);
         lblTitle.text = languageContent.title + " ";
         lblSubtitle.text = languageContent.subtitle + " ";
