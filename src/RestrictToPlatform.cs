@@ -30,9 +30,10 @@ public class RestrictToPlatform : MonoBehaviour
 
 	void ExcludeOnMac()
 	{
-		// Only the Mac exclusion acts, removing this whole GameObject; the other exclusion steps
-		// do nothing.
-		Destroy(gameObject);
+		// Only the Mac exclusion acts, removing this whole GameObject when running on a Mac; the
+		// other exclusion steps do nothing.
+		if (Application.platform == RuntimePlatform.OSXPlayer)
+			Destroy(gameObject);
 	}
 
 	void ExcludeOnAndroid()
