@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Xml.Serialization;
 
@@ -44,7 +45,7 @@ public class SerializableColor
 	public override string ToString()
 	{
 		// Produces the "RGBA(r,g,b,a)" form that the string conversion below parses.
-		return "RGBA(" + r + "," + g + "," + b + "," + a + ")";
+		return "RGBA(" + r.ToString(CultureInfo.InvariantCulture) + "," + g.ToString(CultureInfo.InvariantCulture) + "," + b.ToString(CultureInfo.InvariantCulture) + "," + a.ToString(CultureInfo.InvariantCulture) + ")";
 	}
 
 	public static implicit operator Color( SerializableColor color )
@@ -70,12 +71,11 @@ public class SerializableColor
 		if(isRgba)
 		{
 			string[] c = color.Split(',');
-			// float.Parse uses the current culture, so a decimal-comma locale reads these values
-			// differently from how ToString wrote them.
-			return new SerializableColor(float.Parse(c[0]),
-			                  float.Parse(c[1]),
-			                  float.Parse(c[2]),
-			                  float.Parse(c[3]));
+			// float.Parse uses the invariant culture, matching how ToString wrote the values.
+			return new SerializableColor(float.Parse(c[0], CultureInfo.InvariantCulture),
+			                  float.Parse(c[1], CultureInfo.InvariantCulture),
+			                  float.Parse(c[2], CultureInfo.InvariantCulture),
+			                  float.Parse(c[3], CultureInfo.InvariantCulture));
 		}
 
 		// Strings without the RGBA prefix give an all-zero colour.
