@@ -27,10 +27,10 @@ public class SetSliderValue : MonoBehaviour {
 	}
 	
 	public void OnCollisionEnter( Collision col ) {
-			Vector3 v =gameObject.transform.right- col.transform.position;
-			// The x component of a normalised vector lies in -1 to 1, so the slider gets that
-			// value directly.
-			float tmp = Vector3.Normalize(v).x;
+			Vector3 v =gameObject.transform.position- col.transform.position;
+			// The x component of a normalised vector lies in -1 to 1, so it is mapped onto the
+			// slider's 0 to 1 range.
+			float tmp = Vector3.Normalize(v).x * 0.5f + 0.5f;
 			Debug.Log("VALUE: "+tmp);
 			slider.value = tmp;
 	}
