@@ -178,7 +178,7 @@ public class UIXController : MonoBehaviour
 					dragOverTarget2 = dragOverTarget;
 				}
 				//check drag touch start
-				Vector3 dragOverTargetHitPoint = touchState.dragOverTarget.GetHitPoint ();
+				Vector3 dragOverTargetHitPoint = (touchState.dragOverTarget != null) ? touchState.dragOverTarget.GetHitPoint () : ((dragOverTarget2 != null) ? dragOverTarget2.GetHitPoint () : Vector3.zero);
 				if (!touchState.IsDragOverTargetEqual(dragOverTarget2)) {
 					if (!touchState.IsDragOverTargetEmpty ()) {
 						touchState.dragOverTarget.OnDragTouchEnd ();
