@@ -113,7 +113,7 @@ public class WbDivingController : MonoBehaviour {
 	private bool doSimulateGravity = false;
 
 	private bool isHighResShown = true;
-	private bool isMedResShown = true;
+	private bool isMedResShown = false;
 
 	private int AboveSeaLevelLayer_ID;
 	private int BeneathSeaLevelLayer_ID;
@@ -201,10 +201,11 @@ public class WbDivingController : MonoBehaviour {
 	private void OnUserProfileChange(AppConfig.User user) {
 		// int.Parse throws a FormatException if amv is not an integer string.
 		minuteVolume = int.Parse(user.amv);
-		airTankCapacity = user.TankCapacity;
+		// The tank's volume in litres; the capacity is worked out from it every frame.
+		initialAirTankVolume = (int)user.TankCapacity;
 
 		if(Debug.isDebugBuild) {
-			Debug.Log("Received User data - AMV: "+minuteVolume+", Tank: "+airTankCapacity);
+			Debug.Log("Received User data - AMV: "+minuteVolume+", Tank: "+initialAirTankVolume);
 		}
 	}
 
@@ -340,7 +341,7 @@ public class WbDivingController : MonoBehaviour {
 
 	/// <summary>
 	/// The two flags record which culling mask was applied last, so masks change only on a
-	/// transition. Both start true, so an early ShowHighRes(true) changes nothing.
+	/// transition. isHighResShown starts true, so an early ShowHighRes(true) changes nothing.
 	/// </summary>
 	private void ShowHighRes ( bool doShow ) {
 		if ( doShow ) {
