@@ -25,6 +25,8 @@ public class WbStaticFish : MonoBehaviour
         {
             r.enabled = false;
             GameObject go = (GameObject)Instantiate(sourceFish, Vector3.zero, Quaternion.identity);
+            // Taken before the name label is added, so the label keeps its own settings.
+            Renderer[] fishRenderers = go.GetComponentsInChildren<Renderer>();
             go.layer = LayerMask.NameToLayer(Overview.STR_LAYER_FISH_LAYER);
             WbFishName fishName = go.AddComponent<WbFishName>();
             fishName.init(fishNameId);
@@ -32,14 +34,16 @@ public class WbStaticFish : MonoBehaviour
             go.transform.localPosition = Vector3.zero;
             go.transform.localEulerAngles = rotationOffset;
             go.transform.localScale = Vector3.one;
-            // The hidden placeholder still gets shadow and material settings, though it is no
-            // longer drawn.
-            r.receiveShadows = false;
-            r.castShadows = true;
-
-            if(alternativeMaterial!=null)
+            // The spawned fish gets the shadow and material settings.
+            foreach(Renderer fr in fishRenderers)
             {
-                r.material = alternativeMaterial;
+                fr.receiveShadows = false;
+                fr.castShadows = true;
+
+                if(alternativeMaterial!=null)
+                {
+                    fr.material = alternativeMaterial;
+                }
             }
             addFishAudioClip(go, audioClip);
         }
