@@ -20,7 +20,7 @@ public class WbSunrayRotater : MonoBehaviour
 			float a = -WbDivingController.divingDepth/20;
 			a = a*(1-a)*4;
 			renderer.transform.Rotate( Vector3.up  * rotateSpeed * WbDivingController.mDT);
-			renderer.sharedMaterial.color = new Color(0, 0, 0,a);
+			renderer.sharedMaterial.color = new Color(0, 0, 0,a*sunrayAlpha);
 			renderer.enabled = true;
 		}
 		else
