@@ -381,10 +381,9 @@ public static class GOTools
 								break;
 							
 							case "scale":
-								// float.Parse follows the current culture, so "1.5" can fail where
-								// the decimal separator is a comma. The result is a uniform scale
-								// on all three axes.
-								float tmpFloat = float.Parse(thisValue);	// arbitrary float
+								// float.Parse reads the invariant culture, so "1.5" is read alike
+								// on every device. The result is a uniform scale on all three axes.
+								float tmpFloat = float.Parse(thisValue, System.Globalization.CultureInfo.InvariantCulture);	// arbitrary float
 								child.transform.localScale = Vector3.one * tmpFloat;
 								break;
 							
