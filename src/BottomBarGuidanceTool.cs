@@ -366,14 +366,16 @@ public class BottomBarGuidanceTool : MonoBehaviour
             {
                 ta = reefBundle.LoadTextFromReefBundle(ReefBundle.ReefBundleTypes.MediumResReefBundle, imgName);
                 tex = new Texture2D(2, 2);
-                tex.LoadImage(ta.bytes);
+                if (ta != null)
+                    tex.LoadImage(ta.bytes);
                 newPictureItem.GetComponent<UITexture>().mainTexture = tex;
             }
             else if (Application.loadedLevel == 3)
             {
                 ta = reefBundle.LoadTextFromReefBundle(ReefBundle.ReefBundleTypes.HighResReefBundle, imgName);
                 tex = new Texture2D(2, 2);
-                tex.LoadImage(ta.bytes);
+                if (ta != null)
+                    tex.LoadImage(ta.bytes);
                 newPictureItem.GetComponent<UITexture>().mainTexture = tex;
             }
 
@@ -568,7 +570,8 @@ public class BottomBarGuidanceTool : MonoBehaviour
 
                 TextAsset ta = reefBundle.LoadTextFromReefBundle(reefBundleTypeToUse, imgName);
                 Texture2D tex = new Texture2D(2, 2);
-                tex.LoadImage(ta.bytes);
+                if (ta != null)
+                    tex.LoadImage(ta.bytes);
 
                 if (temp.GetComponent<UITexture>().mainTexture != null)
                 {
