@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 3-8: guest entry, login, registration, password reset, profile and header (level 1).</summary>
+/// <summary>Guest entry, login, registration, password reset, profile and header (level 1).</summary>
 public class AccountTests
 {
     const string R = "UI Root/UIRegionMap/";

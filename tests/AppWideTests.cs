@@ -39,7 +39,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job17_SettingsLanguageAndUnitsFollowEverywhereAndApplyAtTheNextStart()
+    public void SettingsLanguageAndUnitsFollowEverywhereAndApplyAtTheNextStart()
     {
         string data = Host.NewDataFolder();
         Start(data);
@@ -79,7 +79,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job18_BothLanguagesHoldEveryKeyTheCodeAndTheScreensRead()
+    public void BothLanguagesHoldEveryKeyTheCodeAndTheScreensRead()
     {
         Start();
         string[] keys = Directory.GetFiles(Path.Combine(Host.RepoRoot, "src"), "*.cs")
@@ -101,7 +101,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job19_EscapeClosesCreditsThenSettingsThenAsksToQuit()
+    public void EscapeClosesCreditsThenSettingsThenAsksToQuit()
     {
         Start();
         Actions.Run("click " + R + "MainMenu/btn_settings");
@@ -134,7 +134,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job20_MusicOffMutesTheBackgroundMusicAndSoundOffSilencesClicks()
+    public void MusicOffMutesTheBackgroundMusicAndSoundOffSilencesClicks()
     {
         Start();
         AudioSource music = ((MuteWatcher)UnityEngine.Object.FindObjectOfType(typeof(MuteWatcher))).audio;
@@ -170,7 +170,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job21_TheLoadingScreenShowsAPictureAndATipOnlyWithTipsOn()
+    public void TheLoadingScreenShowsAPictureAndATipOnlyWithTipsOn()
     {
         Start();
         SetRandomFullscreenImage loading = GameObject.Find("LoadingScreen").GetComponent<SetRandomFullscreenImage>();
@@ -208,7 +208,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job22_HoveringAButtonShowsItsTooltipAfterTheDelay()
+    public void HoveringAButtonShowsItsTooltipAfterTheDelay()
     {
         Start();
         UIWidget tooltip = GameObject.Find(R + "Tooltip").GetComponent<UIWidget>();
@@ -223,7 +223,7 @@ public class AppWideTests : IDisposable
     }
 
     [Fact]
-    public void Job23_UsageEventsReachTheAnalyticsOnceWhereAskedTo()
+    public void UsageEventsReachTheAnalyticsOnceWhereAskedTo()
     {
         Start();
         string clicked = Console(() => Actions.Run("click " + R + "MainMenu/btn_settings"));

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12-15: licence manager, activation, downloads, reef versions (level 1).</summary>
+/// <summary>Licence manager, activation, downloads, reef versions (level 1).</summary>
 public class LicenceTests
 {
     const string LM = "UI Root/LicenseManager/";

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 9-11: browse the region map, search, dive in (level 1), through the host's scenes and actions.</summary>
+/// <summary>Browse the region map, search, dive in (level 1), through the host's scenes and actions.</summary>
 public class MapTests
 {
     const string Bar = "UI Root/BottomBar";
