@@ -2415,7 +2415,7 @@ public class AppConfig : MonoBehaviour
     {
         if (useHTTPS)
         {
-            StartCoroutine(_HttpRemoveDeviceRequest(user, onDelete, onError));
+            StartCoroutine(_HttpsRemoveDeviceRequest(user, onDelete, onError));
         }
         else
         {
