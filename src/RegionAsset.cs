@@ -7,18 +7,17 @@ public class RegionAsset : ScriptableObject {
 	public static string filePath;
 	
 	/// <summary>
-	/// The return type is RegionsAsset, not RegionAsset, so the load looks for a RegionsAsset at
-	/// the path.
+	/// Uses the static filePath, which is shared by all callers and must be set first.
 	/// </summary>
-	public static RegionsAsset LoadRegionAsset()
+	public static RegionAsset LoadRegionAsset()
 	{
 		return LoadRegionAsset (filePath);
 	}
 	
-	public static RegionsAsset LoadRegionAsset(string path)
+	public static RegionAsset LoadRegionAsset(string path)
 	{
-		// Editor-only load; returns null if no RegionsAsset exists at the path.
-		return Resources.LoadAssetAtPath<RegionsAsset>(path);
+		// Editor-only load; returns null if no RegionAsset exists at the path.
+		return Resources.LoadAssetAtPath<RegionAsset>(path);
 	}
 }
 
