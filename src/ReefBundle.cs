@@ -362,6 +362,11 @@ public class ReefBundle : MonoBehaviour
                             {
                                 FlurryEvents.SendDataError(ERROR_NO_REEFXML, reefId);
                                 Debug.LogError("Could not find reef.xml in reef bundle: " + reefId);
+                                if (onError != null)
+                                {
+                                    onError(reefBundleType, ERROR_NO_REEFXML);
+                                    OnLoadBundleError(reefBundleType, reefId, url, ERROR_NO_REEFXML);
+                                }
                             }
                             else
                             {
@@ -1094,10 +1099,11 @@ public class ReefBundle : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the reef bundle is unloaded here, and the picture bundle is left as it is.
+    /// Both the reef bundle and the picture bundle are unloaded here.
     /// </summary>
     void OnDestroy()
     {
         DestroyReefBundle();
+        DestroyPicsBundle();
     }
 }
