@@ -102,17 +102,10 @@ public class TourTooltipCtrl : MonoBehaviour
 		
 		int t			= int.Parse(parts[0]);
 		
-		// A matching type turns its icon on but never turns the other two off; they are cleared
-		// only for an unknown type.
-		if(t==(int)ReefConfig.kType.Walk)		this.IcoLand.gameObject.SetActive(true);
-		else if(t==(int)ReefConfig.kType.Safari)	this.IcoSafariBoat.gameObject.SetActive(true);
-		else if(t==(int)ReefConfig.kType.Zodiac)	this.IcoZodiak.gameObject.SetActive(true);
-		else
-		{
-			this.IcoSafariBoat.gameObject.SetActive(false);
-			this.IcoLand.gameObject.SetActive(false);
-			this.IcoZodiak.gameObject.SetActive(false);
-		}
+		// Only the icon of a matching type is shown; an unknown type shows none.
+		this.IcoLand.gameObject.SetActive(t==(int)ReefConfig.kType.Walk);
+		this.IcoSafariBoat.gameObject.SetActive(t==(int)ReefConfig.kType.Safari);
+		this.IcoZodiak.gameObject.SetActive(t==(int)ReefConfig.kType.Zodiac);
 	}
 	
 	// 'SetTourGO'
