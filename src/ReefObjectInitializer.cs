@@ -48,9 +48,9 @@ public class ReefObjectInitializer
 				pic.renderer.material.renderQueue = 3001;
 			}
 		}
-		// Zero-padded to three digits, e.g. 7 gives "007". A user hotspot passes -1, which formats
-		// as "-001".
-		string id_inner = num_hotspot.ToString("000");
+		// Zero-padded to three digits, e.g. 7 gives "007". A user hotspot passes -1 and keeps its
+		// own id.
+		string id_inner = num_hotspot < 0 ? id : num_hotspot.ToString("000");
 		MarkerObject marker = hotGO.AddComponent<MarkerObject>();        
 		marker.SetTypeID("hotspot", "hotspot", id_inner, 0);		
 	}
@@ -182,11 +182,11 @@ public class ReefObjectInitializer
 				if (tr.parent.name == Overview.STR_INFOS_DEPTHS)
 				{
 					Transform parentTrans = tr;
-					// This iterates the placeholder and all of its descendants, but every pass
-					// replaces tr itself. Each descendant therefore adds one more marker at the
-					// same spot.
+					// Every pass would replace tr itself, so only the placeholder's own pass makes
+					// a marker; its descendants add none.
 					foreach(Transform trans in parentTrans.GetComponentsInChildren<Transform>())
 					{
+						if (trans != tr) continue;
 						GameObject depthInstanceGO = ReplaceGameObject(tr, depthGO, 
 							"MARKER_DEPTH_" + numDepth);
 						
@@ -210,6 +210,9 @@ public class ReefObjectInitializer
 					Transform hotspotTrans = tr;
 					foreach(Transform trans in hotspotTrans.GetComponentsInChildren<Transform>())
 					{
+						// As for depths, only the placeholder itself makes a marker, so num stays
+						// one per hotspot.
+						if (trans != tr) continue;
 						GameObject go_instance = ReplaceGameObject(tr, hotspotGO, 
 							"MARKER_HOTSPOT_" + num);
 						go_instance.layer = LayerMask.NameToLayer(Overview.STR_LAYER_HOTSPOT_LAYER);
