@@ -318,9 +318,9 @@ public class ProfileInfoScreen : MonoBehaviour
 			plTraining.value = plTraining.items[currentTraining];
 			lblTraining.text = plTraining.value;
 			lblEditTraining.text = plTraining.value;
-			// The last certification of an organisation is shown as having no depth limit in the
-			// edit view.
-			if (currentTraining >= plTraining.items.Count - 1) {
+			// A maxDepth of 0 stands for no limit, as in OnTrainingValueChange.
+			if (organisations.organisations[currentOrganisation-1].certifications[currentTraining].maxDepth == 0) {
+				lblMaxDepth.text = dialogNoLimit;
 				lblEditMaxDepth.text = dialogNoLimit;
 			} else if (currentOrganisation > 0 && currentTraining >= 0) {
 				lblMaxDepth.text = organisations.organisations[currentOrganisation-1].certifications[currentTraining].maxDepth + " " + dialogMetre;
