@@ -571,6 +571,9 @@ public class ReefBundleVersioning : MonoBehaviour
 						}
 					}
 				}
+				// Downloads are listed before built-in reefs and are the copy that loads, so the
+				// first entry for the reef decides.
+				return false;
 			}
 		}
 		
