@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -38,6 +39,12 @@ public class GuidanceTests
         // The reef's bounds come from its prefab (mediumres: 300 x 120 m).
         Assert.Equal("300 m", GameObject.Find("length").GetComponent<TextMesh>().text);
         Assert.Equal("120 m", GameObject.Find("width").GetComponent<TextMesh>().text);
+        Host.Stop();
+        // A reef bundle without reef.xml ends in a bundle error, which takes the app back to the region map.
+        string data = Host.NewDataFolder();
+        File.Delete(Path.Combine(data, "streaming", "Data", "Reefs", "EG", "EG_MPN001_MedRes.bundle", "reef.xml"));
+        Enter(data);
+        Assert.Equal(AppController.AppState.RegionMap, GameObject.Find("App Controller").GetComponent<AppController>().appState);
         Host.Stop();
     }
 
@@ -102,6 +109,11 @@ public class GuidanceTests
         // Challenge 3 lights the third of the three icons.
         var icons = GameObject.Find(UI + "TourTooltip").GetComponent<TourTooltipCtrl>().IconsChallenge;
         Assert.Equal(new[] { false, false, true }, icons.ConvertAll(i => i.gameObject.activeSelf).ToArray());
+        // A new entry type shows its own icon alone.
+        TourTooltipCtrl tooltip = GameObject.Find(UI + "TourTooltip").GetComponent<TourTooltipCtrl>();
+        tooltip.SetEntry("3/boat");
+        tooltip.SetEntry("1/walk");
+        Assert.Equal(new[] { true, false, false }, new[] { tooltip.IcoLand, tooltip.IcoSafariBoat, tooltip.IcoZodiak }.Select(i => i.gameObject.activeSelf).ToArray());
         Run("mouse 100 100 move", "frames 100");
         Assert.Null(GameObject.Find(UI + "TourTooltip"));
         Host.Stop();
@@ -147,6 +159,16 @@ public class GuidanceTests
         Run("click " + UI + "Toggles/HotspotsToggle");
         Assert.Null(GameObject.Find("MARKER_HOTSPOT_1"));
         Host.Stop();
+        // A hotspot or depth placeholder with a child still makes one marker, and the next hotspot keeps its number.
+        string data = Host.NewDataFolder();
+        string prefab = Path.Combine(data, "streaming", "Data", "Reefs", "EG", "EG_MPN001_MedRes.bundle", "EG_MPN001.prefab.xml");
+        File.WriteAllText(prefab, File.ReadAllText(prefab).Replace("pos=\"-80,-16,10\"/>", "pos=\"-80,-16,10\"><GameObject name=\"label\"/></GameObject>")
+            .Replace("pos=\"100,-17,20\"/>", "pos=\"100,-17,20\"><GameObject name=\"label\"/></GameObject>"));
+        Enter(data);
+        Assert.Null(GameObject.Find("MARKER_DEPTH_2"));
+        Assert.Equal(new[] { "MARKER_HOTSPOT_1", "MARKER_HOTSPOT_2" },
+            Object.FindObjectsOfType<MarkerObject>().Where(m => m.mType == "hotspot").Select(m => m.name).OrderBy(n => n).ToArray());
+        Host.Stop();
     }
 
     [Fact]
@@ -159,7 +181,7 @@ public class GuidanceTests
             "<Position><X>45</X><Y>-16</Y><Z>-25</Z></Position><Languages><Language><Code>en</Code><IsDefault>true</IsDefault>" +
             "<Title>My spot</Title><Description>Where we saw the turtle.</Description></Language></Languages><Pictures /></Hotspot>");
         Enter(data);
-        Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<MarkerObject>(), m => m.name == "MARKER_HOTSPOT_user_u1"));
+        Assert.Equal("user_u1", Assert.Single(System.Array.FindAll(Object.FindObjectsOfType<MarkerObject>(), m => m.name == "MARKER_HOTSPOT_user_u1")).mID);
         Run("click " + Bar + "Tabs/btnHotspots", "click " + Bar + "HotspotTab/Scroll View/hotspotItemsContainer/h002", "frames 30");
         Vector3 p = Camera.main.WorldToScreenPoint(GameObject.Find("MARKER_HOTSPOT_user_u1").transform.position);
         string at = "mouse " + (int)p.x + " " + (int)p.y;
@@ -202,6 +224,10 @@ public class GuidanceTests
         Assert.Same(prefab, bundle.GetMainAssetFromReefBundle());
         Assert.Same(picture, bundle.LoadTextFromReefBundle(ReefBundle.ReefBundleTypes.ImageBundle, "garden01"));
         Assert.Equal("Garden slope", Actions.Show(UI + "MediaViewer/Window/SmallScreen")[0]);
+        // Destroying the component unloads the picture bundle with the reef bundle.
+        Object.Destroy(bundle);
+        EngineLoop.Frames(1);
+        Assert.True(picture == null && prefab == null);
         Host.Stop();
     }
 

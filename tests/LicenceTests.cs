@@ -181,6 +181,18 @@ public class LicenceTests
         Assert.Contains("<Version>2</Version>", File.ReadAllText(Downloaded("EG_MPN002.version")));
         Assert.False(Active(Reefs + "EG_MPN002/Actions/Update"));
         Host.Stop();
+        // A shipped reef that is also downloaded at the server's version is up to date.
+        string data = Host.NewDataFolder(), versions = Path.Combine(data, "server", "standalone", "versionsTripartite.xml");
+        File.WriteAllText(versions, File.ReadAllText(versions).Replace("EG_MPN001</Reference><Version>1<", "EG_MPN001</Reference><Version>101<"));
+        string dir = Path.Combine(data, "user", "Download", "Reefs", "EG");
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "EG_MPN001_MedRes.bundle"), "");
+        File.WriteAllText(Path.Combine(dir, "EG_MPN001.version"), "<Reef><Reference>EG_MPN001</Reference><Version>101</Version></Reef>");
+        Host.Start(data);
+        Config.reefsInStreamingAssets.Add("EG_MPN001");   // the inspector's list of the reefs this build ships
+        LogInAsUser();
+        Assert.DoesNotContain("EG_MPN001", ReefBundleVersioning.reefsToDownload);
+        Host.Stop();
     }
 
     [Fact]
