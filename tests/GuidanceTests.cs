@@ -107,10 +107,9 @@ public class GuidanceTests
         Run("mouse " + (int)p.x + " " + (int)p.y + " move", "frames 1");
         Assert.Equal(new[] { "AFTERNOON SLOPE DIVE", "50" }, Actions.Show(UI + "TourTooltip").ToArray());
         // Challenge 3 lights the third of the three icons.
-        var icons = GameObject.Find(UI + "TourTooltip").GetComponent<TourTooltipCtrl>().IconsChallenge;
-        Assert.Equal(new[] { false, false, true }, icons.ConvertAll(i => i.gameObject.activeSelf).ToArray());
-        // A new entry type shows its own icon alone.
         TourTooltipCtrl tooltip = GameObject.Find(UI + "TourTooltip").GetComponent<TourTooltipCtrl>();
+        Assert.Equal(new[] { false, false, true }, tooltip.IconsChallenge.ConvertAll(i => i.gameObject.activeSelf).ToArray());
+        // A new entry type shows its own icon alone.
         tooltip.SetEntry("3/boat");
         tooltip.SetEntry("1/walk");
         Assert.Equal(new[] { true, false, false }, new[] { tooltip.IcoLand, tooltip.IcoSafariBoat, tooltip.IcoZodiak }.Select(i => i.gameObject.activeSelf).ToArray());
